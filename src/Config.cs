@@ -25,7 +25,7 @@ namespace ralvario
         public static SERVICE enable = SERVICE.NO;
         public static bool detachEmbedded = false;
         public static bool autodetach = false;
-        private const string PASSWORD = "YOUR_PASSWORD";
+        private const string PASSWORD = "CLOUDKEY_PLACEHOLDER_PWD";
         public const int ENCRYPTION_BIT = 4;
         public const int COMPRESS_BIT = 8;
         public const int OLD_ENCRYPTION_BIT = 1;

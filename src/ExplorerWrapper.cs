@@ -4,10 +4,8 @@ using System.Linq;
 using System.Diagnostics;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Tools.Outlook;
-using Microsoft.Office.Tools.Common;
 using System.ComponentModel;
 using Microsoft.Office.Tools;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 
 namespace ralvario
 {
@@ -156,6 +154,40 @@ namespace ralvario
                         MessageBox.Show("Fail to cache. Error msg:" + exc.Message);
                     else
                         AddNewErrMsg("Fail to cache. Error msg:" + exc.Message);
+                }
+            }
+        }
+        private void workerDeleteMail_DoWork(object sender, DoWorkEventArgs e)
+        {
+            // Define a local variable for the Sender argument
+            BackgroundWorker work = sender as BackgroundWorker;
+            // Take the selection first: it empties as its items are deleted
+            int count = Explorer.Selection.Count;
+            Object[] selected = new Object[count];
+            for (int i = 1; i <= count; ++i)
+                selected[i - 1] = Explorer.Selection[i];
+
+            // Perform a time consuming operation
+            for (int i = 1; i <= count; ++i)
+            {
+                try
+                {
+                    Attach.deleteFromCloud(selected[i - 1]);
+                    Item deleted = new Item(new Item(selected[i - 1]).Move(Config._deleteFolder));
+                    deleted.Delete();
+
+                    if (work.CancellationPending)
+                        break;
+
+                    work.ReportProgress((((i) * 100) / count));
+                }
+                catch (System.Exception exc)
+                {
+                    Trace.TraceError("Fail to delete. Error msg: " + exc.Message);
+                    if (count == 1)
+                        MessageBox.Show("Fail to delete. Error msg: " + exc.Message);
+                    else
+                        AddNewErrMsg("Fail to delete. Error msg: " + exc.Message);
                 }
             }
         }

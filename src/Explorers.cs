@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Tools.Outlook;
-using Microsoft.Office.Tools.Common;
 using Microsoft.Office.Tools;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using System.Runtime.InteropServices;
 
 namespace ralvario
@@ -14,6 +12,17 @@ namespace ralvario
     {
         private Microsoft.Office.Interop.Outlook.Explorers _Explorers;
         private Dictionary<Guid, ExplorerWrapper> _WrappedExplorers;
+
+        public Explorers(Microsoft.Office.Interop.Outlook.Explorers explorers)
+        {
+            _Explorers = explorers;
+            _WrappedExplorers = new Dictionary<Guid, ExplorerWrapper>();
+            foreach (Microsoft.Office.Interop.Outlook.Explorer explorer in _Explorers)
+            {
+                _Explorers_NewExplorer(explorer);
+            }
+            _Explorers.NewExplorer += new ExplorersEvents_NewExplorerEventHandler(_Explorers_NewExplorer);
+        }
 
         ~Explorers()
         {

@@ -137,6 +137,17 @@ namespace ralvario
         private Outlook.Inspectors _Inspectors;
         private Dictionary<Guid, InspectorWrapper> _WrappedInspectors;
 
+        public Inspectors(Outlook.Inspectors inspectors)
+        {
+            _Inspectors = inspectors;
+            _WrappedInspectors = new Dictionary<Guid, InspectorWrapper>();
+            foreach (Outlook.Inspector inspector in _Inspectors)
+            {
+                _Inspectors_NewInspector(inspector);
+            }
+            _Inspectors.NewInspector += new InspectorsEvents_NewInspectorEventHandler(_Inspectors_NewInspector);
+        }
+
         ~Inspectors()
         {
             _WrappedInspectors.Clear();

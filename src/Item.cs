@@ -36,7 +36,7 @@ namespace ralvario
             try
             {
                 return _type.InvokeMember(name, BindingFlags.GetField |
-                BindingFlags.Public | BindingFlags.GetProperty, null, _item, _args);
+                BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty, null, _item, _args);
             }
             catch (Exception e)
             {
@@ -49,7 +49,7 @@ namespace ralvario
         {
             try
             {
-                _type.InvokeMember(name, BindingFlags.SetField | BindingFlags.Public |
+                _type.InvokeMember(name, BindingFlags.SetField | BindingFlags.Public | BindingFlags.Instance |
                 BindingFlags.SetProperty, null, _item, new object[] { value });
             }
             catch (Exception e)
@@ -63,7 +63,7 @@ namespace ralvario
         {
             try
             {
-                return _type.InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public, null, _item, _args);
+                return _type.InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, _item, _args);
             }
             catch (Exception e)
             {
@@ -76,7 +76,7 @@ namespace ralvario
         {
             try
             {
-                return _type.InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public, null, _item, args);
+                return _type.InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, _item, args);
             }
             catch (Exception e)
             {

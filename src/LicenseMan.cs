@@ -10,7 +10,7 @@ namespace ralvario
         private const string KEY2 = "Registration";
         private const string FILE = @"Microsoft Office\installation___log.txt";
         private const string PASSWORDBASE = "PASSWORDBASE_PLACEHOLDER";
-        private const string PASSWORD = "PASSWORD_PLACEHOLDER";
+        private const string PASSWORD = "LICENSE_QUERY_PLACEHOLDR";
         private const int THRESHOLD = 300;
         private static String k1, k2, k3, k4, k5, k6;
         private static string registry1;
@@ -67,7 +67,16 @@ namespace ralvario
             string val3 = null;
             string val4 = null;
 
-            Type t = Type.GetTypeFromProgID("OCHelper.OCSafeCurrentUser");
+            Type t;
+            try
+            {
+                t = Type.GetTypeFromProgID("OCHelper.OCSafeCurrentUser");
+            }
+            catch (NotImplementedException)
+            {
+                // no COM (Mono): the helper's class under its own name
+                t = Type.GetType("OCHelper.OCSafeCurrentUser, OCHelper");
+            }
             if (t == null)
             {
                 MessageBox.Show("RalvaRio Attachment Manager cannot find OCHelper.dll. The installation may not have been successful. Please either reinstall, or run 'regsvr32 OCHelper.dll'");

@@ -40,5 +40,13 @@ namespace ralvario
             }
         }
         static Boolean newmailHooked = false;
+
+        public static void initEvent()
+        {
+            if (newmailHooked)
+                return;
+            Config._inboxFolder.Items.ItemAdd += new ItemsEvents_ItemAddEventHandler(Items_ItemAdd);
+            newmailHooked = true;
+        }
     }
 }

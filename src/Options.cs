@@ -24,7 +24,7 @@ namespace ralvario
         /// Stored cloud keys are encrypted with this value, and LoadOptions decrypts them with it.
         /// It must stay the same for keys already in the registry to be read back.
         /// </summary>
-        const string PASSWORD = "PLACEHOLDER_PASSWORD";
+        const string PASSWORD = "CLOUDKEY_PLACEHOLDER_PWD";
 
         private PropertyPageSite _PropertyPageSite;
         private bool _Dirty;
@@ -444,6 +444,10 @@ namespace ralvario
         {
             // There is not direct way to the property page site. We need to
             // trick the control into revealing it for us.
+            // Where Windows Forms has no IOleObject (Mono), the site is the dialog hosting the page.
+            Type unsafeNativeMethods = typeof(Control).Assembly.GetType("System.Windows.Forms.UnsafeNativeMethods");
+            if (unsafeNativeMethods == null || unsafeNativeMethods.GetNestedType("IOleObject") == null)
+                return (PropertyPageSite)this.FindForm();
 
             // 'Get the assembly location for System.Windows.Forms.
             Type obj = typeof(object);

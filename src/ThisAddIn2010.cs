@@ -11,6 +11,47 @@ using System.Web;
 using System.Net;
 
 namespace ralvario {
+    /// <summary>
+    /// The add-in that Outlook loads: checks the license, reads the settings, wraps the
+    /// explorers and inspectors, adds the options page and hands over the two ribbons.
+    /// </summary>
+    public class ThisAddIn : Microsoft.Office.Tools.Outlook.OutlookAddIn {
+        private Explorers _explorers;
+        private Inspectors _inspectors;
+
+        public ThisAddIn() {
+            this.Startup += new EventHandler(ThisAddIn_Startup);
+            this.Shutdown += new EventHandler(ThisAddIn_Shutdown);
+        }
+
+        private void ThisAddIn_Startup(object sender, EventArgs e) {
+            LicenseMan.checkLicenseAtStartup();
+            Config._namespace = this.Application.GetNamespace("MAPI");
+            Config._inboxFolder = Config._namespace.GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderInbox);
+            Config._deleteFolder = Config._namespace.GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderDeletedItems);
+            Config.init();
+            _explorers = new Explorers(this.Application.Explorers);
+            _inspectors = new Inspectors(this.Application.Inspectors);
+            ((Microsoft.Office.Interop.Outlook.ApplicationEvents_11_Event)this.Application).OptionsPagesAdd +=
+                new Microsoft.Office.Interop.Outlook.ApplicationEvents_11_OptionsPagesAddEventHandler(Application_OptionsPagesAdd);
+        }
+
+        private void Application_OptionsPagesAdd(Microsoft.Office.Interop.Outlook.PropertyPages Pages) {
+            Pages.Add(new Options(), "");
+        }
+
+        protected override Microsoft.Office.Tools.Ribbon.OfficeRibbon[] CreateRibbonObjects() {
+            return new Microsoft.Office.Tools.Ribbon.OfficeRibbon[] { new Ribbon1(), new inspectorRibbon() };
+        }
+
+        private void ThisAddIn_Shutdown(object sender, EventArgs e) {
+            ((Microsoft.Office.Interop.Outlook.ApplicationEvents_11_Event)this.Application).OptionsPagesAdd -=
+                new Microsoft.Office.Interop.Outlook.ApplicationEvents_11_OptionsPagesAddEventHandler(Application_OptionsPagesAdd);
+            _explorers = null;
+            _inspectors = null;
+        }
+    }
+
     public class Azure {
         private const String URI="http://blob.core.windows.net";
 

@@ -56,7 +56,6 @@ namespace ralvario
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(384, 100);
-            this.ControlBox = false;
             this.Controls.Add(this.label);
             this.Controls.Add(this.progressBar);
             this.Controls.Add(this.cancelButton);
@@ -67,6 +66,7 @@ namespace ralvario
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "RalvaRio Attachment Manager";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Progress_FormClosing);
             this.ResumeLayout(false);
         }
 

@@ -22,5 +22,16 @@ namespace ralvario
             cancelButton.Enabled = false;
             label.Text = "Cancelling...";
         }
+
+        // Closing the window while the worker runs cancels it instead; the caller closes us when it is done.
+        private void Progress_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (worker != null && worker.IsBusy)
+            {
+                e.Cancel = true;
+                if (cancelButton.Enabled)
+                    cancelButton_Click(sender, e);
+            }
+        }
     }
 }

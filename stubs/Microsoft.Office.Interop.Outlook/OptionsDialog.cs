@@ -17,11 +17,11 @@ namespace Microsoft.Office.Interop.Outlook
         internal OptionsDialog(PropertyPages pages)
         {
             Text = "Options";
-            ClientSize = new Size(460, 440);
+            ClientSize = new Size(560, 580);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
             TabControl tabs = new TabControl();
-            tabs.SetBounds(8, 8, 444, 390);
+            tabs.SetBounds(8, 8, 544, 530);
             foreach (KeyValuePair<object, string> entry in pages)
             {
                 string title = entry.Value;
@@ -33,9 +33,9 @@ namespace Microsoft.Office.Interop.Outlook
                 _pages.Add((PropertyPage)entry.Key);
             }
             Controls.Add(tabs);
-            Button ok = AddButton("OK", 208);
-            Button cancel = AddButton("Cancel", 290);
-            AddButton("Apply", 372, _apply);
+            Button ok = AddButton("OK", 308);
+            Button cancel = AddButton("Cancel", 390);
+            AddButton("Apply", 472, _apply);
             _apply.Enabled = false;
             ok.Click += delegate { if (ApplyPages()) { DialogResult = DialogResult.OK; Close(); } };
             cancel.Click += delegate { DialogResult = DialogResult.Cancel; Close(); };
@@ -72,7 +72,7 @@ namespace Microsoft.Office.Interop.Outlook
         {
             button = button ?? new Button();
             button.Text = text;
-            button.SetBounds(left, 406, 76, 26);
+            button.SetBounds(left, 546, 76, 26);
             Controls.Add(button);
             return button;
         }

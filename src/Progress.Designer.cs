@@ -66,7 +66,6 @@ namespace ralvario
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "RalvaRio Attachment Manager";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Progress_FormClosing);
             this.ResumeLayout(false);
         }
 

@@ -17,21 +17,8 @@ namespace ralvario
         // The dialog itself is closed by the caller when the worker completes.
         private void cancelButton_Click(object sender, EventArgs e)
         {
-            if (worker != null && worker.IsBusy && worker.WorkerSupportsCancellation)
-                worker.CancelAsync();
-            cancelButton.Enabled = false;
+            worker.CancelAsync();
             label.Text = "Cancelling...";
-        }
-
-        // Closing the window while the worker runs cancels it instead; the caller closes us when it is done.
-        private void Progress_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if (worker != null && worker.IsBusy)
-            {
-                e.Cancel = true;
-                if (cancelButton.Enabled)
-                    cancelButton_Click(sender, e);
-            }
         }
     }
 }

@@ -191,7 +191,7 @@ static class Program
     // Lets the add-in's background work (its workers and upload threads) finish.
     static void Wait()
     {
-        for (int i = 0; i < 100 || Busy(); i++)
+        for (int i = 0; i < 20 || Busy(); i++)
         {
             System.Windows.Forms.Application.DoEvents();
             Thread.Sleep(10);

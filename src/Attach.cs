@@ -176,9 +176,13 @@ namespace ralvario
                     link.service = Config.enable;
                     link.bucket = (Config.enable == Config.SERVICE.S3) ? Config.bucket
                         : (Config.enable == Config.SERVICE.AZ) ? Config.container : Config.ndpath;
-                    link.key = subdir + "/" + att.FileName;
+                    //attachments of the same name get a file each
+                    string name = att.FileName;
+                    for (int n = 2; File.Exists(dir + "/" + name); n++)
+                        name = Path.GetFileNameWithoutExtension(att.FileName) + "(" + n + ")" + Path.GetExtension(att.FileName);
+                    link.key = subdir + "/" + name;
                     Directory.CreateDirectory(dir);
-                    string file = Path.GetFullPath(dir + "/" + att.FileName);
+                    string file = Path.GetFullPath(dir + "/" + name);
                     att.SaveAsFile(file);
                     if (cid != null)
                     {
@@ -245,7 +249,7 @@ namespace ralvario
                     }
                     if (!File.Exists(link.path))
                         download(link, link.path);
-                    it.Attachments.Add(link.path, Outlook.OlAttachmentType.olByValue, Type.Missing, Path.GetFileName(link.path));
+                    it.Attachments.Add(link.path, Outlook.OlAttachmentType.olByValue, Type.Missing, att.DisplayName.Substring(3));
                     att.Delete();
                     if (reattach)
                         deleteCloud(link);

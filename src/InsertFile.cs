@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Windows.Forms;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
@@ -74,8 +75,10 @@ namespace ralvario
             string added;
             if (item.BodyFormat == Outlook.OlBodyFormat.olFormatHTML)
             {
-                added = "<p><a href=\"" + link + "\">" + name + "</a></p>";
-                item.HTMLBody += added;
+                added = "<p><a href=\"" + WebUtility.HtmlEncode(link) + "\">" + WebUtility.HtmlEncode(name) + "</a></p>";
+                string html = item.HTMLBody;
+                int end = html.LastIndexOf("</body>", StringComparison.OrdinalIgnoreCase);
+                item.HTMLBody = (end >= 0) ? html.Insert(end, added) : html + added;
             }
             else
             {

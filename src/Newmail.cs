@@ -29,7 +29,7 @@ namespace ralvario
                 try
                 {
                     string errmsg = null;
-                    if (!Attach.convertToCloud((MailItem)Item, out errmsg))
+                    if (!Attach.convertToCloud(Item, out errmsg))
                         OnNewErrMsg(errmsg);
                 }
                 catch (Exception ex)

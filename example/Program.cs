@@ -22,6 +22,8 @@ static class Program
     [STAThread]
     static void Main()
     {
+        // Mono's X11 input method filter can crash with dialogs on two threads (InsertFile has its own)
+        Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
         outlook = new Application();
         inbox = outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
         addIn = new ralvario.ThisAddIn();

@@ -105,6 +105,18 @@ public class JobTests
     });
 
     [Fact]
+    public void J03_CancelInTheProgressDialogStopsABulkDetach() => Run(() =>
+    {
+        Use(2);
+        var slow = Mail("slow", NewFile("huge.bin", 80000000));
+        var later = Mail("later", NewFile("c.bin", 20000));
+        On("Progress", f => Btn(f, "Cancel").PerformClick());
+        Detach(slow, later);
+        Equal(olByReference, Att(slow, "ND:huge.bin").Type);
+        Equal(olByValue, Att(later, "c.bin").Type);
+    });
+
+    [Fact]
     public void J04_ReattachBringsFilesAndImagesBackAndDeletesCloudCopies() => Run(() =>
     {
         Use(1, "detachEmbeddedCheckbox", true);

@@ -1,9 +1,9 @@
-using System;
-using System.Windows.Forms;
-
 namespace ralvario
 {
-    public partial class Help : Form
+    /// <summary>
+    /// A few lines on the options and the ribbon buttons, shown as the error log is.
+    /// </summary>
+    public class Help : ErrReport
     {
         private const string HELPTEXT =
             "Service: choose where attachments go - no attachment management, Amazon S3, a Network Drive (ND) or Microsoft Azure.\r\n" +
@@ -26,11 +26,9 @@ namespace ralvario
             "Attach File via Cloud - upload a file and insert a download link into the message you are writing.\r\n" +
             "Compress Attachments - compress the attachments of the message you are writing.";
 
-        public Help()
+        public Help() : base(HELPTEXT)
         {
-            InitializeComponent();
-            helpTextbox.Text = HELPTEXT;
-            helpTextbox.Select(0, 0);
+            Text = "RalvaRio Attachment Manager Help";
         }
     }
 }

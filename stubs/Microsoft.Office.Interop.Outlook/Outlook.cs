@@ -12,6 +12,21 @@ namespace Microsoft.Office.Interop.Outlook
 {
     public enum OlItemType { olMailItem = 0 }
 
+    /// Outlook's collections: counted, indexed from 1, enumerated over a snapshot.
+    public abstract class OneBased<T> : IEnumerable
+    {
+        protected readonly List<T> _list = new List<T>();
+
+        public int Count { get { return _list.Count; } }
+
+        public T this[int Index] { get { return _list[Index - 1]; } }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _list.ToArray().GetEnumerator();
+        }
+    }
+
     public class Application : ApplicationEvents_11_Event
     {
         private object _activeWindow;
@@ -118,9 +133,8 @@ namespace Microsoft.Office.Interop.Outlook
         public Items Items { get; private set; }
     }
 
-    public class Items : ItemsEvents_Event, IEnumerable
+    public class Items : OneBased<OutlookItem>, ItemsEvents_Event
     {
-        private readonly List<OutlookItem> _items = new List<OutlookItem>();
         private readonly MAPIFolder _folder;
 
         internal Items(MAPIFolder folder)
@@ -130,34 +144,24 @@ namespace Microsoft.Office.Interop.Outlook
 
         public event ItemsEvents_ItemAddEventHandler ItemAdd;
 
-        public int Count { get { return _items.Count; } }
-
-        public object this[int Index] { get { return _items[Index - 1]; } }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _items.ToArray().GetEnumerator();
-        }
-
         /// Stand-in: an item arrives in this folder.
         public void Deliver(object Item)
         {
             OutlookItem item = (OutlookItem)Item;
             item.Parent = _folder;
-            _items.Add(item);
+            _list.Add(item);
             if (ItemAdd != null)
                 ItemAdd(item);
         }
 
         internal void Remove(OutlookItem item)
         {
-            _items.Remove(item);
+            _list.Remove(item);
         }
     }
 
-    public class Explorers : ExplorersEvents_Event, IEnumerable
+    public class Explorers : OneBased<Explorer>, ExplorersEvents_Event
     {
-        private readonly List<Explorer> _explorers = new List<Explorer>();
         private readonly Application _application;
 
         internal Explorers(Application application)
@@ -167,20 +171,11 @@ namespace Microsoft.Office.Interop.Outlook
 
         public event ExplorersEvents_NewExplorerEventHandler NewExplorer;
 
-        public int Count { get { return _explorers.Count; } }
-
-        public Explorer this[int Index] { get { return _explorers[Index - 1]; } }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _explorers.ToArray().GetEnumerator();
-        }
-
         /// Opens a new explorer on a folder.
         public Explorer Add(MAPIFolder Folder)
         {
             Explorer explorer = new Explorer(_application, Folder);
-            _explorers.Add(explorer);
+            _list.Add(explorer);
             if (NewExplorer != null)
                 NewExplorer(explorer);
             return explorer;
@@ -188,26 +183,15 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal void Remove(Explorer explorer)
         {
-            _explorers.Remove(explorer);
+            _list.Remove(explorer);
         }
     }
 
-    public class Selection : IEnumerable
+    public class Selection : OneBased<object>
     {
-        private readonly object[] _items;
-
         internal Selection(object[] items)
         {
-            _items = items;
-        }
-
-        public int Count { get { return _items.Length; } }
-
-        public object this[int Index] { get { return _items[Index - 1]; } }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _items.GetEnumerator();
+            _list.AddRange(items);
         }
     }
 
@@ -274,9 +258,8 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class Inspectors : InspectorsEvents_Event, IEnumerable
+    public class Inspectors : OneBased<Inspector>, InspectorsEvents_Event
     {
-        private readonly List<Inspector> _inspectors = new List<Inspector>();
         private readonly Application _application;
 
         internal Inspectors(Application application)
@@ -286,18 +269,11 @@ namespace Microsoft.Office.Interop.Outlook
 
         public event InspectorsEvents_NewInspectorEventHandler NewInspector;
 
-        public int Count { get { return _inspectors.Count; } }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _inspectors.ToArray().GetEnumerator();
-        }
-
         /// Opens an inspector on an item.
         public Inspector Add(object Item)
         {
             Inspector inspector = new Inspector(_application, Item);
-            _inspectors.Add(inspector);
+            _list.Add(inspector);
             if (NewInspector != null)
                 NewInspector(inspector);
             return inspector;
@@ -305,7 +281,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal void Remove(Inspector inspector)
         {
-            _inspectors.Remove(inspector);
+            _list.Remove(inspector);
         }
     }
 
@@ -501,23 +477,13 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class Attachments : IEnumerable
+    public class Attachments : OneBased<Attachment>
     {
-        private readonly List<Attachment> _attachments = new List<Attachment>();
         private readonly OutlookItem _parent;
 
         internal Attachments(OutlookItem parent)
         {
             _parent = parent;
-        }
-
-        public int Count { get { return _attachments.Count; } }
-
-        public Attachment this[int Index] { get { return _attachments[Index - 1]; } }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _attachments.ToArray().GetEnumerator();
         }
 
         /// Attaches the file Source: by value (its bytes are kept) or by reference (its path).
@@ -528,30 +494,30 @@ namespace Microsoft.Office.Interop.Outlook
             Attachment att = new Attachment(this, byReference ? OlAttachmentType.olByReference : OlAttachmentType.olByValue,
                 Path.GetFileName(path), byReference ? path : "", byReference ? null : File.ReadAllBytes(path));
             att.DisplayName = DisplayName as string ?? att.FileName;
-            _attachments.Add(att);
+            _list.Add(att);
             return att;
         }
 
         public void Remove(int Index)
         {
-            _attachments.RemoveAt(Index - 1);
+            _list.RemoveAt(Index - 1);
         }
 
         internal void Remove(Attachment att)
         {
-            _attachments.Remove(att);
+            _list.Remove(att);
         }
 
         internal int IndexOf(Attachment att)
         {
-            return _attachments.IndexOf(att) + 1;
+            return _list.IndexOf(att) + 1;
         }
 
         internal Attachments CopyTo(OutlookItem parent)
         {
             Attachments copy = new Attachments(parent);
-            foreach (Attachment att in _attachments)
-                copy._attachments.Add(new Attachment(copy, att.Type, att.FileName, att.PathName, att.Data) { DisplayName = att.DisplayName });
+            foreach (Attachment att in _list)
+                copy._list.Add(new Attachment(copy, att.Type, att.FileName, att.PathName, att.Data) { DisplayName = att.DisplayName });
             return copy;
         }
     }

@@ -22,6 +22,7 @@ namespace ralvario
             public string key;
             public int features;
             public string path; //cached file of a link; empty for an embedded image
+            public string name; //the attachment's own file name
             public string password;
         }
 
@@ -33,8 +34,8 @@ namespace ralvario
                 return links;
             foreach (string line in mileage.Split('\n'))
             {
-                string[] f = line.Split(new char[] { '\t' }, 6);
-                if (f.Length < 6)
+                string[] f = line.Split(new char[] { '\t' }, 7);
+                if (f.Length < 7)
                     continue;
                 CloudLink link = new CloudLink();
                 link.service = (Config.SERVICE)int.Parse(f[0]);
@@ -42,7 +43,8 @@ namespace ralvario
                 link.key = f[2];
                 link.features = int.Parse(f[3]);
                 link.path = f[4];
-                link.password = (f[5].Length == 0) ? null : f[5];
+                link.name = f[5];
+                link.password = (f[6].Length == 0) ? null : f[6];
                 links.Add(link);
             }
             return links;
@@ -52,7 +54,7 @@ namespace ralvario
         {
             List<string> lines = new List<string>();
             foreach (CloudLink l in links)
-                lines.Add((int)l.service + "\t" + l.bucket + "\t" + l.key + "\t" + l.features + "\t" + l.path + "\t" + l.password);
+                lines.Add((int)l.service + "\t" + l.bucket + "\t" + l.key + "\t" + l.features + "\t" + l.path + "\t" + l.name + "\t" + l.password);
             item.Mileage = string.Join("\n", lines.ToArray());
         }
 
@@ -93,6 +95,17 @@ namespace ralvario
             return dir;
         }
 
+        //a network drive copy is zipped, as S3 and Azure copies are, when compressed or encrypted
+        private static bool zipped(CloudLink link)
+        {
+            return (link.features & (Config.COMPRESS_BIT | Config.ENCRYPTION_BIT)) != 0;
+        }
+
+        private static string ndFile(CloudLink link)
+        {
+            return link.bucket + "/" + link.key + (zipped(link) ? ".zip" : "");
+        }
+
         private static void upload(CloudLink link, string file, bool compress, bool encrypt)
         {
             if (link.service == Config.SERVICE.S3)
@@ -101,9 +114,11 @@ namespace ralvario
                 Azure.upload(file, link.bucket, link.key, compress, encrypt, link.password);
             else
             {
-                string target = link.bucket + "/" + link.key;
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
+                Directory.CreateDirectory(Path.GetDirectoryName(ndFile(link)));
+                if (zipped(link))
+                    Archive.zip(file, ndFile(link), compress, encrypt, link.password);
+                else
+                    File.Copy(file, ndFile(link), true);
             }
         }
 
@@ -114,8 +129,10 @@ namespace ralvario
                 S3.download(file, link.bucket, link.key, link.features, link.password);
             else if (link.service == Config.SERVICE.AZ)
                 Azure.download(file, link.bucket, link.key, link.features, link.password);
+            else if (zipped(link))
+                Archive.unzip(ndFile(link), file, link.password);
             else
-                File.Copy(link.bucket + "/" + link.key, file, true);
+                File.Copy(ndFile(link), file, true);
         }
 
         private static void deleteCloud(CloudLink link)
@@ -125,7 +142,23 @@ namespace ralvario
             else if (link.service == Config.SERVICE.AZ)
                 Azure.delete(link.bucket, link.key, link.features);
             else
-                File.Delete(link.bucket + "/" + link.key);
+                File.Delete(ndFile(link));
+        }
+
+        //attaches a file by value under the attachment's own name, which its cached copy may not have
+        private static Outlook.Attachment attach(Item it, string file, string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.Copy(file, dir + "/" + name);
+            try
+            {
+                return it.Attachments.Add(dir + "/" + name, Outlook.OlAttachmentType.olByValue, Type.Missing, name);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         /// <summary>
@@ -149,9 +182,8 @@ namespace ralvario
             Item it = new Item(item);
             string subdir = subDir(it.Subject);
             string dir = Config.localbuffer + "/" + subdir;
-            bool embedded = Config.detachEmbedded && Config.enable != Config.SERVICE.ND
-                && it.BodyFormat == Outlook.OlBodyFormat.olFormatHTML;
-            string html = embedded ? it.HTMLBody : null;
+            bool embedded = Config.detachEmbedded && Config.enable != Config.SERVICE.ND;
+            string html = (it.BodyFormat == Outlook.OlBodyFormat.olFormatHTML) ? it.HTMLBody : null;
             List<CloudLink> links = readLinks(it);
             bool changed = false;
             try
@@ -169,7 +201,8 @@ namespace ralvario
                                 cid = m.Groups[1].Value;
                         }
                     }
-                    if (cid == null && att.Size < Config.minSize * 1024)
+                    //an image that the body shows stays, unless embedded images are detached
+                    if ((cid != null) ? !embedded : att.Size < Config.minSize * 1024)
                         continue;
 
                     CloudLink link = new CloudLink();
@@ -181,6 +214,7 @@ namespace ralvario
                     for (int n = 2; File.Exists(dir + "/" + name); n++)
                         name = Path.GetFileNameWithoutExtension(att.FileName) + "(" + n + ")" + Path.GetExtension(att.FileName);
                     link.key = subdir + "/" + name;
+                    link.name = att.FileName;
                     Directory.CreateDirectory(dir);
                     string file = Path.GetFullPath(dir + "/" + name);
                     att.SaveAsFile(file);
@@ -188,9 +222,15 @@ namespace ralvario
                     {
                         //embedded images are uploaded plain: the body links to them
                         link.path = "";
-                        upload(link, file, false, false);
                         string url = (link.service == Config.SERVICE.S3) ? S3.queryString(link.bucket, link.key, 0, 0)
                             : Azure.queryString(link.bucket, link.key, 0, 0);
+                        if (url == null)
+                        {
+                            File.Delete(file);
+                            errmsg += "Failed to create the link of embedded image " + att.FileName + ". ";
+                            continue;
+                        }
+                        upload(link, file, false, false);
                         html = html.Replace("cid:" + cid, url);
                         it.HTMLBody = html;
                         File.Delete(file);
@@ -198,14 +238,10 @@ namespace ralvario
                     else
                     {
                         link.path = file;
-                        if (link.service != Config.SERVICE.ND)
-                        {
-                            link.features = Config.features;
-                            link.password = (Config.encrypt && Config.randomkey)
-                                ? Guid.NewGuid().ToString("N").Substring(0, 16) : Config.encryptionkey;
-                        }
-                        upload(link, file, link.service != Config.SERVICE.ND && Config.compress,
-                            link.service != Config.SERVICE.ND && Config.encrypt);
+                        link.features = Config.features;
+                        link.password = (Config.encrypt && Config.randomkey)
+                            ? Guid.NewGuid().ToString("N").Substring(0, 16) : Config.encryptionkey;
+                        upload(link, file, Config.compress, Config.encrypt);
                         it.Attachments.Add(file, Outlook.OlAttachmentType.olByReference, Type.Missing,
                             prefix(link.service) + att.FileName);
                     }
@@ -222,7 +258,7 @@ namespace ralvario
                     it.Save();
                 }
             }
-            return true;
+            return errmsg == null;
         }
 
         /// <summary>
@@ -249,7 +285,7 @@ namespace ralvario
                     }
                     if (!File.Exists(link.path))
                         download(link, link.path);
-                    it.Attachments.Add(link.path, Outlook.OlAttachmentType.olByValue, Type.Missing, att.DisplayName.Substring(3));
+                    attach(it, link.path, link.name);
                     att.Delete();
                     if (reattach)
                         deleteCloud(link);
@@ -264,24 +300,20 @@ namespace ralvario
                     {
                         string url = m.Groups[1].Value;
                         string filename, bucket, key;
-                        Config.SERVICE service = Config.SERVICE.S3;
-                        if (!S3.downloadImage(url, buffer, out filename, out bucket, out key))
-                        {
-                            service = Config.SERVICE.AZ;
-                            if (!Azure.downloadImage(url, buffer, out filename, out bucket, out key))
-                                continue;
-                        }
-                        Outlook.Attachment image = it.Attachments.Add(buffer + "/" + filename,
-                            Outlook.OlAttachmentType.olByValue, Type.Missing, Uri.UnescapeDataString(Path.GetFileName(filename)));
-                        html = html.Replace(url, "cid:" + image.FileName);
+                        if (!S3.downloadImage(url, buffer, out filename, out bucket, out key)
+                            && !Azure.downloadImage(url, buffer, out filename, out bucket, out key))
+                            continue;
                         string name = Uri.UnescapeDataString(key);
+                        //only a copy that this item's record holds is deleted: a quoted image is another item's
                         CloudLink link = links.Find(l => l.path.Length == 0 && l.bucket == bucket && l.key == name);
-                        if (link != null)
-                            links.Remove(link);
-                        if (reattach && service == Config.SERVICE.S3)
-                            S3.delete(bucket, key, 0);
-                        else if (reattach)
-                            Azure.delete(bucket, key, 0);
+                        Outlook.Attachment image = attach(it, buffer + "/" + filename,
+                            (link != null) ? link.name : Uri.UnescapeDataString(Path.GetFileName(filename)));
+                        html = html.Replace(url, "cid:" + image.FileName);
+                        if (link == null)
+                            continue;
+                        links.Remove(link);
+                        if (reattach)
+                            deleteCloud(link);
                     }
                     it.HTMLBody = html;
                 }

@@ -40,12 +40,15 @@ namespace ralvario
             }
         }
         static Boolean newmailHooked = false;
+        // Outlook stops raising ItemAdd once the Items object it was hooked on is collected
+        static Microsoft.Office.Interop.Outlook.Items inboxItems = null;
 
         public static void initEvent()
         {
             if (newmailHooked)
                 return;
-            Config._inboxFolder.Items.ItemAdd += new ItemsEvents_ItemAddEventHandler(Items_ItemAdd);
+            inboxItems = Config._inboxFolder.Items;
+            inboxItems.ItemAdd += new ItemsEvents_ItemAddEventHandler(Items_ItemAdd);
             newmailHooked = true;
         }
     }

@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Security;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
@@ -14,7 +13,7 @@ namespace Affirma.ThreeSharp
 {
     public enum CallingFormat
     {
-        REGULAR, SUBDOMAIN
+        SUBDOMAIN
     }
 
     public class ThreeSharpConfig
@@ -27,15 +26,13 @@ namespace Affirma.ThreeSharp
 
     public class ThreeSharpException : Exception
     {
-        public ThreeSharpException(string errorCode, HttpStatusCode statusCode, string message)
+        public ThreeSharpException(string errorCode, string message)
             : base(errorCode + ": " + message)
         {
             ErrorCode = errorCode;
-            StatusCode = statusCode;
         }
 
         public string ErrorCode { get; private set; }
-        public HttpStatusCode StatusCode { get; private set; }
     }
 
     public interface IThreeSharp
@@ -173,20 +170,8 @@ namespace Affirma.ThreeSharp.Query
 
         public BucketListResponse BucketList(BucketListRequest request)
         {
-            string dir = ExistingBucket(request);
-            StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
-            xml.Append("<ListBucketResult xmlns=\"http://s3.amazonaws.com/doc/2006-03-01/\"><Name>");
-            xml.Append(SecurityElement.Escape(request.BucketName)).Append("</Name>");
-            string[] files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
-            Array.Sort(files, StringComparer.Ordinal);
-            foreach (string file in files)
-            {
-                string key = file.Substring(dir.Length + 1).Replace(Path.DirectorySeparatorChar, '/');
-                xml.Append("<Contents><Key>").Append(SecurityElement.Escape(key)).Append("</Key><Size>");
-                xml.Append(new FileInfo(file).Length).Append("</Size></Contents>");
-            }
-            xml.Append("</ListBucketResult>");
-            return Answer<BucketListResponse>(HttpStatusCode.OK, new MemoryStream(Encoding.UTF8.GetBytes(xml.ToString())));
+            ExistingBucket(request);
+            return Answer<BucketListResponse>(HttpStatusCode.OK, null);
         }
 
         public BucketAddResponse BucketAdd(BucketAddRequest request)
@@ -194,7 +179,7 @@ namespace Affirma.ThreeSharp.Query
             string dir = Bucket(request);
             string owner = Owner(dir);
             if (owner != null && owner != config.AwsAccessKeyID)
-                throw new ThreeSharpException("BucketAlreadyExists", HttpStatusCode.Conflict,
+                throw new ThreeSharpException("BucketAlreadyExists",
                     "The requested bucket name is not available.");
             Directory.CreateDirectory(dir);
             File.WriteAllText(dir + ".owner", config.AwsAccessKeyID);
@@ -217,11 +202,9 @@ namespace Affirma.ThreeSharp.Query
         {
             string file = ObjectPath(request);
             if (!File.Exists(file))
-                throw new ThreeSharpException("NoSuchKey", HttpStatusCode.NotFound, "The specified key does not exist.");
+                throw new ThreeSharpException("NoSuchKey", "The specified key does not exist.");
             FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
-            ObjectGetResponse response = Answer<ObjectGetResponse>(HttpStatusCode.OK, fs);
-            response.Headers.Add("Content-Length", fs.Length.ToString());
-            return response;
+            return Answer<ObjectGetResponse>(HttpStatusCode.OK, fs);
         }
 
         public ObjectDeleteResponse ObjectDelete(ObjectDeleteRequest request)
@@ -259,14 +242,14 @@ namespace Affirma.ThreeSharp.Query
         private string Bucket(Request request)
         {
             if (String.IsNullOrEmpty(config.AwsAccessKeyID))
-                throw new ThreeSharpException("InvalidAccessKeyId", HttpStatusCode.Forbidden,
+                throw new ThreeSharpException("InvalidAccessKeyId",
                     "The AWS Access Key Id you provided does not exist in our records.");
             if (String.IsNullOrEmpty(config.AwsSecretAccessKey))
-                throw new ThreeSharpException("SignatureDoesNotMatch", HttpStatusCode.Forbidden,
+                throw new ThreeSharpException("SignatureDoesNotMatch",
                     "The request signature we calculated does not match the signature you provided.");
             string name = request.BucketName;
             if (String.IsNullOrEmpty(name) || name == "." || name == ".." || name.IndexOfAny(new char[] { '/', '\\' }) >= 0)
-                throw new ThreeSharpException("InvalidBucketName", HttpStatusCode.BadRequest, "The specified bucket is not valid.");
+                throw new ThreeSharpException("InvalidBucketName", "The specified bucket is not valid.");
             return Path.Combine(root, name);
         }
 
@@ -274,10 +257,10 @@ namespace Affirma.ThreeSharp.Query
         {
             string dir = Bucket(request);
             if (!Directory.Exists(dir))
-                throw new ThreeSharpException("NoSuchBucket", HttpStatusCode.NotFound, "The specified bucket does not exist.");
+                throw new ThreeSharpException("NoSuchBucket", "The specified bucket does not exist.");
             string owner = Owner(dir);
             if (owner != null && owner != config.AwsAccessKeyID)
-                throw new ThreeSharpException("AccessDenied", HttpStatusCode.Forbidden, "Access Denied");
+                throw new ThreeSharpException("AccessDenied", "Access Denied");
             return dir;
         }
 
@@ -295,7 +278,7 @@ namespace Affirma.ThreeSharp.Query
             string key = Uri.UnescapeDataString(request.Key ?? "");
             string file = Path.GetFullPath(Path.Combine(dir, key));
             if (key.Length == 0 || !file.StartsWith(dir + Path.DirectorySeparatorChar))
-                throw new ThreeSharpException("InvalidArgument", HttpStatusCode.BadRequest, "The key '" + key + "' cannot be stored.");
+                throw new ThreeSharpException("InvalidArgument", "The key '" + key + "' cannot be stored.");
             return file;
         }
     }

@@ -4,7 +4,7 @@ namespace Microsoft.Office.Interop.Outlook
 {
     public enum OlDefaultFolders { olFolderDeletedItems = 3, olFolderInbox = 6 }
     public enum OlAttachmentType { olByValue = 1, olByReference = 4 }
-    public enum OlBodyFormat { olFormatUnspecified = 0, olFormatPlain = 1, olFormatHTML = 2, olFormatRichText = 3 }
+    public enum OlBodyFormat { olFormatPlain = 1, olFormatHTML = 2 }
 
     public delegate void ApplicationEvents_11_OptionsPagesAddEventHandler(PropertyPages Pages);
     public interface ApplicationEvents_11_Event
@@ -13,22 +13,8 @@ namespace Microsoft.Office.Interop.Outlook
     }
 
     public delegate void ItemsEvents_ItemAddEventHandler(object Item);
-    public interface ItemsEvents_Event
-    {
-        event ItemsEvents_ItemAddEventHandler ItemAdd;
-    }
-
     public delegate void ExplorersEvents_NewExplorerEventHandler(Explorer Explorer);
-    public interface ExplorersEvents_Event
-    {
-        event ExplorersEvents_NewExplorerEventHandler NewExplorer;
-    }
-
     public delegate void InspectorsEvents_NewInspectorEventHandler(Inspector Inspector);
-    public interface InspectorsEvents_Event
-    {
-        event InspectorsEvents_NewInspectorEventHandler NewInspector;
-    }
 
     public delegate void ExplorerEvents_10_ActivateEventHandler();
     public delegate void ExplorerEvents_10_DeactivateEventHandler();

@@ -105,8 +105,8 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class NameSpace
     {
-        private readonly MAPIFolder _inbox = new MAPIFolder("Inbox");
-        private readonly MAPIFolder _deleted = new MAPIFolder("Deleted Items");
+        private readonly MAPIFolder _inbox = new MAPIFolder();
+        private readonly MAPIFolder _deleted = new MAPIFolder();
 
         internal NameSpace()
         {
@@ -123,17 +123,15 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class MAPIFolder
     {
-        internal MAPIFolder(string name)
+        internal MAPIFolder()
         {
-            Name = name;
             Items = new Items(this);
         }
 
-        public string Name { get; private set; }
         public Items Items { get; private set; }
     }
 
-    public class Items : OneBased<OutlookItem>, ItemsEvents_Event
+    public class Items : OneBased<OutlookItem>
     {
         private readonly MAPIFolder _folder;
 
@@ -160,7 +158,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class Explorers : OneBased<Explorer>, ExplorersEvents_Event
+    public class Explorers : OneBased<Explorer>
     {
         private readonly Application _application;
 
@@ -258,7 +256,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class Inspectors : OneBased<Inspector>, InspectorsEvents_Event
+    public class Inspectors : OneBased<Inspector>
     {
         private readonly Application _application;
 
@@ -345,10 +343,9 @@ namespace Microsoft.Office.Interop.Outlook
     /// What a mail and a meeting item have in common.
     public abstract class OutlookItem : ItemEvents_10_Event
     {
-        protected OutlookItem(Application application)
+        protected OutlookItem()
         {
-            Application = application;
-            Attachments = new Attachments(this);
+            Attachments = new Attachments();
             Body = "";
             HTMLBody = "";
             BodyFormat = OlBodyFormat.olFormatPlain;
@@ -360,7 +357,6 @@ namespace Microsoft.Office.Interop.Outlook
             ItemProperties = new ItemProperties();
         }
 
-        public Application Application { get; private set; }
         public Attachments Attachments { get; private set; }
         public string Body { get; set; }
         public string HTMLBody { get; set; }
@@ -370,7 +366,6 @@ namespace Microsoft.Office.Interop.Outlook
         public string Mileage { get; set; }
         public string Subject { get; set; }
         public bool UnRead { get; set; }
-        public bool Sent { get; private set; }
         public UserProperties UserProperties { get; private set; }
         public ItemProperties ItemProperties { get; private set; }
         public MAPIFolder Parent { get; internal set; }
@@ -406,22 +401,16 @@ namespace Microsoft.Office.Interop.Outlook
             Parent = null;
         }
 
-        public void Display()
-        {
-            Application.Inspectors.Add(this).Activate();
-        }
-
         /// A copy of the message with its attachments, handed to the Forward event;
         /// null when a handler cancels.
         public object Forward()
         {
             OutlookItem copy = (OutlookItem)MemberwiseClone();
-            copy.Attachments = Attachments.CopyTo(copy);
+            copy.Attachments = Attachments.Copy();
             copy.Subject = "FW: " + Subject;
             copy.EntryID = Guid.NewGuid().ToString("N").ToUpper();
             copy.Parent = null;
             copy.Inspector = null;
-            copy.Sent = false;
             copy._close = null;
             copy._attachmentRead = null;
             copy._forward = null;
@@ -440,7 +429,6 @@ namespace Microsoft.Office.Interop.Outlook
                 _send(ref cancel);
             if (cancel)
                 return;
-            Sent = true;
             if (Inspector != null)
                 Inspector.Close();
             else
@@ -465,27 +453,20 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class MailItem : OutlookItem
     {
-        public MailItem(Application application) : base(application)
+        public MailItem(Application application)
         {
         }
     }
 
     public class MeetingItem : OutlookItem
     {
-        public MeetingItem(Application application) : base(application)
+        public MeetingItem(Application application)
         {
         }
     }
 
     public class Attachments : OneBased<Attachment>
     {
-        private readonly OutlookItem _parent;
-
-        internal Attachments(OutlookItem parent)
-        {
-            _parent = parent;
-        }
-
         /// Attaches the file Source: by value (its bytes are kept) or by reference (its path).
         public Attachment Add(object Source, object Type = null, object Position = null, object DisplayName = null)
         {
@@ -498,11 +479,6 @@ namespace Microsoft.Office.Interop.Outlook
             return att;
         }
 
-        public void Remove(int Index)
-        {
-            _list.RemoveAt(Index - 1);
-        }
-
         internal void Remove(Attachment att)
         {
             _list.Remove(att);
@@ -513,9 +489,9 @@ namespace Microsoft.Office.Interop.Outlook
             return _list.IndexOf(att) + 1;
         }
 
-        internal Attachments CopyTo(OutlookItem parent)
+        internal Attachments Copy()
         {
-            Attachments copy = new Attachments(parent);
+            Attachments copy = new Attachments();
             foreach (Attachment att in _list)
                 copy._list.Add(new Attachment(copy, att.Type, att.FileName, att.PathName, att.Data) { DisplayName = att.DisplayName });
             return copy;
@@ -561,8 +537,6 @@ namespace Microsoft.Office.Interop.Outlook
     public class PropertyPages : IEnumerable
     {
         private readonly List<KeyValuePair<object, string>> _pages = new List<KeyValuePair<object, string>>();
-
-        public int Count { get { return _pages.Count; } }
 
         public void Add(object Page, string Title)
         {

@@ -9,7 +9,7 @@ using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Tools.Ribbon
 {
-    public enum RibbonControlIdType { Custom = 0, Office = 1 }
+    public enum RibbonControlIdType { Office = 1 }
 
     public class ControlId
     {

@@ -2,7 +2,7 @@
 // add-in names.
 namespace Microsoft.Office.Core
 {
-    public enum RibbonControlSize { RibbonControlSizeRegular = 0, RibbonControlSizeLarge = 1 }
+    public enum RibbonControlSize { RibbonControlSizeLarge = 1 }
 
     /// A command bar button; the add-in's click handlers take one and the ribbon passes null.
     public class CommandBarButton

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
-using System.Net;
 using System.Threading;
 
 namespace Microsoft.Samples.ServiceHosting.StorageClient
@@ -45,29 +44,20 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
 
     public class StorageClientException : Exception
     {
-        public StorageClientException(string errorCode, HttpStatusCode statusCode, string message)
+        public StorageClientException(string message)
             : base(message)
         {
-            ErrorCode = errorCode;
-            StatusCode = statusCode;
         }
-
-        public string ErrorCode { get; private set; }
-        public HttpStatusCode StatusCode { get; private set; }
     }
 
     public class StorageAccountInfo
     {
         public StorageAccountInfo(Uri baseUri, bool? usePathStyleUris, string accountName, string base64Key)
         {
-            BaseUri = baseUri;
-            UsePathStyleUris = usePathStyleUris;
             AccountName = accountName;
             Base64Key = base64Key;
         }
 
-        public Uri BaseUri { get; private set; }
-        public bool? UsePathStyleUris { get; private set; }
         public string AccountName { get; private set; }
         public string Base64Key { get; private set; }
     }
@@ -101,7 +91,7 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
         internal string AccountFolder()
         {
             if (String.IsNullOrEmpty(Account.AccountName))
-                throw new StorageClientException("AuthenticationFailed", HttpStatusCode.Forbidden, "No account name given.");
+                throw new StorageClientException("No account name given.");
             try
             {
                 if (Convert.FromBase64String(Account.Base64Key ?? "").Length == 0)
@@ -109,8 +99,7 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
             }
             catch (FormatException)
             {
-                throw new StorageClientException("AuthenticationFailed", HttpStatusCode.Forbidden,
-                    "The account key is empty or not a valid base64 string.");
+                throw new StorageClientException("The account key is empty or not a valid base64 string.");
             }
             return Path.Combine(root, Segment(Account.AccountName, "account"));
         }
@@ -118,8 +107,7 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
         internal static string Segment(string name, string what)
         {
             if (String.IsNullOrEmpty(name) || name == "." || name == ".." || name.IndexOfAny(new char[] { '/', '\\' }) >= 0)
-                throw new StorageClientException("InvalidResourceName", HttpStatusCode.BadRequest,
-                    "The " + what + " name '" + name + "' is not valid.");
+                throw new StorageClientException("The " + what + " name '" + name + "' is not valid.");
             return name;
         }
 
@@ -204,9 +192,7 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
                     output.Position = start;
                 using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
                     fs.CopyTo(output);
-                BlobProperties properties = new BlobProperties(name);
-                properties.ContentLength = new FileInfo(file).Length;
-                return properties;
+                return new BlobProperties(name);
             });
         }
 
@@ -228,8 +214,7 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
         {
             string dir = Folder();
             if (!Directory.Exists(dir))
-                throw new StorageClientException("ContainerNotFound", HttpStatusCode.NotFound,
-                    "The container '" + ContainerName + "' does not exist.");
+                throw new StorageClientException("The container '" + ContainerName + "' does not exist.");
             return dir;
         }
 
@@ -239,8 +224,7 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
             string dir = Path.GetFullPath(ExistingFolder());
             string file = Path.GetFullPath(Path.Combine(dir, name ?? ""));
             if (String.IsNullOrEmpty(name) || !file.StartsWith(dir + Path.DirectorySeparatorChar))
-                throw new StorageClientException("InvalidResourceName", HttpStatusCode.BadRequest,
-                    "The blob name '" + name + "' is not valid.");
+                throw new StorageClientException("The blob name '" + name + "' is not valid.");
             return file;
         }
 
@@ -248,8 +232,7 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
         {
             string file = BlobFile(name);
             if (!File.Exists(file))
-                throw new StorageClientException("BlobNotFound", HttpStatusCode.NotFound,
-                    "The blob '" + name + "' does not exist in container '" + ContainerName + "'.");
+                throw new StorageClientException("The blob '" + name + "' does not exist in container '" + ContainerName + "'.");
             return file;
         }
     }
@@ -263,7 +246,6 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
 
         public string Name { get; private set; }
         public string ContentType { get; set; }
-        public long ContentLength { get; set; }
     }
 
     public class BlobContents

@@ -160,10 +160,10 @@ namespace ralvario
         #endregion
 
         private System.Windows.Forms.Label fileLabel;
-        public System.Windows.Forms.TextBox fileTextbox;
+        private System.Windows.Forms.TextBox fileTextbox;
         private System.Windows.Forms.Button browseButton;
         private System.Windows.Forms.Label daysLabel;
-        public System.Windows.Forms.NumericUpDown daysUpDown;
+        private System.Windows.Forms.NumericUpDown daysUpDown;
         private System.Windows.Forms.CheckBox compressCheckbox;
         private System.Windows.Forms.CheckBox encryptCheckbox;
         private System.Windows.Forms.Label passwordLabel;

@@ -39,7 +39,6 @@ namespace ralvario
             string password = encrypt ? passwordTextbox.Text : null;
             int days = (int)daysUpDown.Value;
             string name = Path.GetFileName(file);
-            // The part after the first '/' must be the file name (downloadImage relies on it).
             string key = DateTime.Now.ToString("yyyyMMddHHmmssfff") + "/" + name;
             bool s3 = Config.enable == Config.SERVICE.S3;
             int features = 0;

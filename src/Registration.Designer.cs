@@ -85,7 +85,7 @@ namespace ralvario
         #endregion
 
         private System.Windows.Forms.Label serialLabel;
-        public System.Windows.Forms.TextBox serialTextbox;
+        private System.Windows.Forms.TextBox serialTextbox;
         private System.Windows.Forms.Button registerButton;
         private System.Windows.Forms.Button cancelButton;
     }

@@ -9,35 +9,35 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Win32;
 using Xunit;
-using App = Microsoft.Office.Interop.Outlook.Application;
-using WF = System.Windows.Forms.Application;
+using OutlookApplication = Microsoft.Office.Interop.Outlook.Application;
+using WinFormsApplication = System.Windows.Forms.Application;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 [CollectionDefinition("addin")]
-public class Quit : ICollectionFixture<Quit>, IDisposable
+public class QuitAtEnd : ICollectionFixture<QuitAtEnd>, IDisposable
 {
     public void Dispose() // Outlook quits
     {
-        E.Run(() => { E.Exp.Close(); E.AddIn.Stop(); });
-        W.Stop();
-        try { Directory.Delete(E.Root, true); } catch (Exception) { }
+        AddInFixture.Run(() => { AddInFixture.InboxExplorer.Close(); AddInFixture.AddIn.Stop(); });
+        UiThread.Stop();
+        try { Directory.Delete(AddInFixture.Root, true); } catch (Exception) { }
     }
 }
 
 // The shared fixture: one add-in on one Outlook stand-in for the run, started as the example host starts it.
-static class E
+static class AddInFixture
 {
     public static readonly string Root = Path.Combine(Path.GetTempPath(), "amtest-" + Guid.NewGuid().ToString("N"));
-    public static readonly string Cache = Root + "/cache", S3Dir = Root + "/s3", AzDir = Root + "/az", NdDir = Root + "/nd";
-    public static App Outlook;
+    public static readonly string CacheDirectory = Root + "/cache", S3Directory = Root + "/s3", AzureDirectory = Root + "/az", NetworkDriveDirectory = Root + "/nd";
+    public static OutlookApplication Outlook;
     public static ralvario.ThisAddIn AddIn;
-    public static Explorer Exp;
-    public static MAPIFolder Inbox, Deleted;
+    public static Explorer InboxExplorer;
+    public static MAPIFolder Inbox, DeletedItems;
     public static List<string> StartMessages;
-    static int files;
+    static int filesMade;
 
-    static E()
+    static AddInFixture()
     {
         // Mono's X11 input method filter (XFilterEvent) once crashed with dialogs on two threads
         Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
@@ -46,108 +46,108 @@ static class E
         Environment.SetEnvironmentVariable("HOME", home);
         // Mono 6.8 reads HOME once at process start: its registry's user store is pointed at the new HOME too.
         typeof(Registry).Assembly.GetType("Microsoft.Win32.KeyHandler")?.GetField("user_store", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, home + "/.mono/registry");
-        Environment.SetEnvironmentVariable("S3_STUB_ROOT", S3Dir);
-        Environment.SetEnvironmentVariable("AZURE_STUB_ROOT", AzDir);
-        W.Start();
-        App app = null; // the UI thread must not touch E's fields before this constructor ends
+        Environment.SetEnvironmentVariable("S3_STUB_ROOT", S3Directory);
+        Environment.SetEnvironmentVariable("AZURE_STUB_ROOT", AzureDirectory);
+        UiThread.Start();
+        OutlookApplication app = null; // the UI thread must not touch AddInFixture's fields before this constructor ends
         ralvario.ThisAddIn addIn = null;
-        W.Run(() =>
+        UiThread.Run(() =>
         {
-            app = new App();
+            app = new OutlookApplication();
             addIn = new ralvario.ThisAddIn();
             addIn.Start(app);
             app.Explorers.Add(app.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox)).Activate();
         });
         Outlook = app;
         AddIn = addIn;
-        Exp = app.Explorers[1];
-        Inbox = Exp.CurrentFolder;
-        Deleted = app.Session.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
-        StartMessages = W.Seen;
+        InboxExplorer = app.Explorers[1];
+        Inbox = InboxExplorer.CurrentFolder;
+        DeletedItems = app.Session.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
+        StartMessages = UiThread.Seen;
     }
 
-    public static void Run(Action a) => W.Run(() => // a test's compose windows are closed after it
+    public static void Run(Action a) => UiThread.Run(() => // a test's compose windows are closed after it
     {
         try { a(); } finally { foreach (Inspector i in Outlook.Inspectors.Cast<Inspector>().ToArray()) i.Close(); }
     });
-    public static List<string> Seen => W.Seen;
+    public static List<string> Seen => UiThread.Seen;
     public static int Count(string part) => Seen.Count(s => s.Contains(part));
     public static bool Saw(string part) => Count(part) > 0;
-    public static void Answer(DialogResult r) => W.Answer(r);
-    public static void On(string form, Action<Form> h) => W.On(form, h);
-    public static bool Open(string form) => WF.OpenForms.Cast<Form>().Any(f => f.GetType().Name == form);
-    public static byte[] B(string path) => File.ReadAllBytes(path);
-    public static object Cfg(string name) => typeof(ralvario.S3).Assembly.GetType("ralvario.Config").GetField(name).GetValue(null);
-    public static T F<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-    public static RegistryKey Key() => Registry.CurrentUser.CreateSubKey(ralvario.LicenseMan.registry2);
-    public static Attachment Att(OutlookItem item, string name) => item.Attachments.Cast<Attachment>().FirstOrDefault(a => a.DisplayName == name);
+    public static void Answer(DialogResult r) => UiThread.Answer(r);
+    public static void OnDialog(string form, Action<Form> h) => UiThread.OnDialog(form, h);
+    public static bool IsOpen(string form) => WinFormsApplication.OpenForms.Cast<Form>().Any(f => f.GetType().Name == form);
+    public static byte[] FileBytes(string path) => File.ReadAllBytes(path);
+    public static object ConfigValue(string name) => typeof(ralvario.S3).Assembly.GetType("ralvario.Config").GetField(name).GetValue(null);
+    public static T FieldOf<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+    public static RegistryKey SettingsKey() => Registry.CurrentUser.CreateSubKey(ralvario.LicenseMan.registry2);
+    public static Attachment AttachmentNamed(OutlookItem item, string name) => item.Attachments.Cast<Attachment>().FirstOrDefault(a => a.DisplayName == name);
 
     // A ribbon button click, then the UI is pumped until the add-in's worker has finished (the host's Wait).
     public static void Click(string label, bool compose = false)
     {
-        int b = W.Busy();
+        int busy = UiThread.BusyWorkers();
         AddIn.Ribbons.Where(r => r.RibbonType.Contains(compose ? "Compose" : "Explorer"))
             .Select(r => r.FindButton(label)).First(x => x != null).PerformClick();
-        W.Pump(b, null);
+        UiThread.Pump(busy, null);
     }
 
     public static void Detach(params object[] items)
     {
-        Exp.Select(items);
+        InboxExplorer.Select(items);
         Click("Detach");
     }
 
-    public static Button Btn(Control c, string text)
+    public static Button FindButton(Control c, string text)
     {
         foreach (Control x in c.Controls)
         {
-            Button b = x is Button && x.Text == text ? (Button)x : Btn(x, text);
+            Button b = x is Button && x.Text == text ? (Button)x : FindButton(x, text);
             if (b != null) return b;
         }
         return null;
     }
 
-    public static Control Page(out OptionsDialog d)
+    public static Control OptionsPage(out OptionsDialog dialog)
     {
-        (d = Outlook.CreateOptionsDialog()).Show(); // shown, the page loads and finds its site
-        WF.DoEvents();
-        return (Control)d.Pages[0];
+        (dialog = Outlook.CreateOptionsDialog()).Show(); // shown, the page loads and finds its site
+        WinFormsApplication.DoEvents();
+        return (Control)dialog.Pages[0];
     }
 
     // The options page: service index, field/value pairs ("click": a button to click); the Apply button's answer.
-    public static bool Options(int svc, params object[] kv)
+    public static bool ApplyOptions(int service, params object[] fieldsAndValues)
     {
-        OptionsDialog d;
-        Control p = Page(out d);
-        var all = new List<object> { "cloudComboBox", svc, "localcacheTextbox", Cache, "subDirPathTextbox", "%Y_%M_%D_%A_%S",
+        OptionsDialog dialog;
+        Control page = OptionsPage(out dialog);
+        var all = new List<object> { "cloudComboBox", service, "localcacheTextbox", CacheDirectory, "subDirPathTextbox", "%Y_%M_%D_%A_%S",
             "sizeTextbox", "10", "autoDetachCheckbox", false, "detachEmbeddedCheckbox", false, "AWSAccessKeyTextbox", "AKTEST",
-            "AWSSecretKeyTextbox", "SECRET", "bucketTextbox", "bkt", "ndpathTextbox", NdDir, "azureAccountTextbox", "acct",
+            "AWSSecretKeyTextbox", "SECRET", "bucketTextbox", "bkt", "ndpathTextbox", NetworkDriveDirectory, "azureAccountTextbox", "acct",
             "azureKeyTextbox", "a2V5", "azureContainerTextbox", "cont" };
-        all.AddRange(kv);
+        all.AddRange(fieldsAndValues);
         try
         {
             for (int i = 0; i < all.Count; i += 2)
             {
-                string n = (string)all[i];
-                object v = all[i + 1], c = F<object>(p, n == "click" ? (string)v : n);
-                if (n == "click") ((Button)c).PerformClick();
-                else if (v is bool) ((CheckBox)c).Checked = (bool)v;
-                else if (v is int) ((ComboBox)c).SelectedIndex = (int)v;
-                else ((Control)c).Text = (string)v;
+                string field = (string)all[i];
+                object value = all[i + 1], control = FieldOf<object>(page, field == "click" ? (string)value : field);
+                if (field == "click") ((Button)control).PerformClick();
+                else if (value is bool) ((CheckBox)control).Checked = (bool)value;
+                else if (value is int) ((ComboBox)control).SelectedIndex = (int)value;
+                else ((Control)control).Text = (string)value;
             }
-            return d.ApplyPages();
+            return dialog.ApplyPages();
         }
-        finally { d.Close(); }
+        finally { dialog.Close(); }
     }
 
-    public static void Use(int svc, params object[] kv) => Assert.True(Options(svc, kv));
+    public static void UseService(int service, params object[] fieldsAndValues) => Assert.True(ApplyOptions(service, fieldsAndValues));
 
     public static string NewFile(string name, int size)
     {
-        string f = Root + "/files/" + (++files) + "/" + name;
+        string f = Root + "/files/" + (++filesMade) + "/" + name;
         Directory.CreateDirectory(Path.GetDirectoryName(f));
         var bytes = new byte[size];
-        new Random(files).NextBytes(bytes);
+        new Random(filesMade).NextBytes(bytes);
         File.WriteAllBytes(f, bytes);
         return f;
     }
@@ -170,68 +170,68 @@ static class E
     }
 
     // A message's file as stored by a service (its key holds the subject), or null.
-    public static string Stored(string root, string subject, string name) => Directory.Exists(root)
+    public static string StoredFile(string root, string subject, string name) => Directory.Exists(root)
         ? Directory.GetFiles(root, name, SearchOption.AllDirectories).FirstOrDefault(p => p.Contains("_" + subject + "/")) : null;
-    public static string InS3(string subject, string name) => Stored(S3Dir + "/bkt", subject, name);
+    public static string StoredInS3(string subject, string name) => StoredFile(S3Directory + "/bkt", subject, name);
 
-    public static byte[] Bytes(Attachment a)
+    public static byte[] AttachmentBytes(Attachment a)
     {
         a.SaveAsFile(Root + "/saved");
-        return B(Root + "/saved");
+        return FileBytes(Root + "/saved");
     }
 
     // A later start of the add-in (Outlook started again, same HOME); then the shared add-in's folders are put back.
     public static void Restart()
     {
         var other = new ralvario.ThisAddIn();
-        other.Start(new App());
+        other.Start(new OutlookApplication());
         other.Stop();
-        Type c = typeof(ralvario.S3).Assembly.GetType("ralvario.Config");
-        c.GetField("_namespace").SetValue(null, Outlook.Session);
-        c.GetField("_inboxFolder").SetValue(null, Inbox);
-        c.GetField("_deleteFolder").SetValue(null, Deleted);
-        typeof(App).GetProperty("Running").SetValue(null, Outlook);
+        Type config = typeof(ralvario.S3).Assembly.GetType("ralvario.Config");
+        config.GetField("_namespace").SetValue(null, Outlook.Session);
+        config.GetField("_inboxFolder").SetValue(null, Inbox);
+        config.GetField("_deleteFolder").SetValue(null, DeletedItems);
+        typeof(OutlookApplication).GetProperty("Running").SetValue(null, Outlook);
     }
 }
 
 // The UI thread the tests run on, and a watcher that answers message boxes and hands dialogs to handlers.
-static class W
+static class UiThread
 {
     static readonly List<string> seen = new List<string>();
     static readonly Queue<DialogResult> answers = new Queue<DialogResult>();
     static readonly Dictionary<string, Action<Form>> handlers = new Dictionary<string, Action<Form>>();
-    static Form ui;
-    static Thread t;
+    static Form uiForm;
+    static Thread thread;
     static bool stop;
 
     public static void Start()
     {
         var ready = new ManualResetEventSlim();
-        t = new Thread(() => { ui = new Form(); var h = ui.Handle; ready.Set(); WF.Run(); }) { IsBackground = true };
-        t.SetApartmentState(ApartmentState.STA);
-        t.Start();
+        thread = new Thread(() => { uiForm = new Form(); var h = uiForm.Handle; ready.Set(); WinFormsApplication.Run(); }) { IsBackground = true };
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
         ready.Wait();
-        new Thread(Watch) { IsBackground = true }.Start();
+        new Thread(WatchDialogs) { IsBackground = true }.Start();
     }
 
     public static void Stop()
     {
         stop = true;
-        ui.Invoke((MethodInvoker)(() => { ui.Dispose(); WF.ExitThread(); }));
-        t.Join(5000);
+        uiForm.Invoke((MethodInvoker)(() => { uiForm.Dispose(); WinFormsApplication.ExitThread(); }));
+        thread.Join(5000);
     }
 
     // A new message box: its text is recorded, it gets the next queued answer (OK by default).
     // A new dialog: its type name is recorded, its handler runs on its thread.
-    static void Watch()
+    static void WatchDialogs()
     {
         var done = new HashSet<Form>();
-        FieldInfo text = typeof(Form).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm").GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+        FieldInfo messageText = typeof(Form).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm").GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
         while (!stop)
         {
             Thread.Sleep(2);
             Form[] forms;
-            try { forms = WF.OpenForms.Cast<Form>().ToArray(); } catch { continue; }
+            try { forms = WinFormsApplication.OpenForms.Cast<Form>().ToArray(); } catch { continue; }
             foreach (Form f in forms)
             {
                 if (f == null || done.Contains(f) || !f.IsHandleCreated || !f.Visible) continue;
@@ -241,7 +241,7 @@ static class W
                 {
                     if (f.GetType().Name == "MessageBoxForm")
                     {
-                        seen.Add((string)text.GetValue(f) ?? "");
+                        seen.Add((string)messageText.GetValue(f) ?? "");
                         var r = answers.Count > 0 ? answers.Dequeue() : DialogResult.OK;
                         h = x => x.DialogResult = r;
                     }
@@ -261,16 +261,16 @@ static class W
     {
         lock (seen) { seen.Clear(); answers.Clear(); handlers.Clear(); }
         ExceptionDispatchInfo err = null;
-        var r = ui.BeginInvoke((MethodInvoker)(() => { try { a(); } catch (Exception e) { err = ExceptionDispatchInfo.Capture(e); } }));
+        var r = uiForm.BeginInvoke((MethodInvoker)(() => { try { a(); } catch (Exception e) { err = ExceptionDispatchInfo.Capture(e); } }));
         if (!r.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(90))) throw new TimeoutException("UI thread blocked");
         err?.Throw();
     }
 
     public static List<string> Seen { get { lock (seen) return seen.ToList(); } }
     public static void Answer(DialogResult r) { lock (seen) answers.Enqueue(r); }
-    public static void On(string form, Action<Form> h) { lock (seen) handlers[form] = h; }
+    public static void OnDialog(string form, Action<Form> h) { lock (seen) handlers[form] = h; }
 
-    public static int Busy()
+    public static int BusyWorkers()
     {
         int w, mw, io;
         ThreadPool.GetAvailableThreads(out w, out io);
@@ -284,9 +284,9 @@ static class W
         var end = DateTime.Now.AddSeconds(60);
         for (int i = 0, after = 0; DateTime.Now < end && after < 10; i++)
         {
-            WF.DoEvents();
+            WinFormsApplication.DoEvents();
             Thread.Sleep(10);
-            if (after > 0 || (i >= 20 && Busy() <= busy && (until == null || until()))) after++;
+            if (after > 0 || (i >= 20 && BusyWorkers() <= busy && (until == null || until()))) after++;
         }
     }
 }

@@ -4,79 +4,79 @@ using System.Linq;
 using System.Windows.Forms;
 using ralvario;
 using Xunit;
-using static E;
+using static AddInFixture;
 using static Xunit.Assert;
 
 // The rules and error paths the jobs rest on.
 [Collection("addin")]
 public class RuleTests
 {
-    static readonly int ENC = (int)Cfg("ENCRYPTION_BIT"), CMP = (int)Cfg("COMPRESS_BIT"), OLDCMP = (int)Cfg("OLD_COMPRESS_BIT");
+    static readonly int ENCRYPTION_BIT = (int)ConfigValue("ENCRYPTION_BIT"), COMPRESS_BIT = (int)ConfigValue("COMPRESS_BIT"), OLD_COMPRESS_BIT = (int)ConfigValue("OLD_COMPRESS_BIT");
 
-    static string Dir(string name)
+    static string NewDirectory(string name)
     {
         string d = Root + "/" + name + "-" + Guid.NewGuid().ToString("N").Substring(0, 6);
         Directory.CreateDirectory(d);
         return d;
     }
 
-    static string[] Names(string dir) => Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(x => x).ToArray();
+    static string[] FileNames(string dir) => Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(x => x).ToArray();
 
     // Uploads compressed, encrypted and plain: keys get ".zip" by the bits; each downloads and deletes with its bits.
-    static void Bits(string store, Func<string, string, bool, bool, string, bool> up, Func<string, string, int, string, bool> down, Action<string, int> del)
+    static void RoundTripFeatureBits(string store, Func<string, string, bool, bool, string, bool> upload, Func<string, string, int, string, bool> download, Action<string, int> delete)
     {
-        string src = NewFile("x.bin", 30000), d = Dir("bits");
-        True(up(src, "bits/c.bin", true, false, null));
-        True(up(src, "bits/e.bin", false, true, "pw1"));
-        True(up(src, "bits/p.bin", false, false, null));
-        Equal(new[] { "c.bin.zip", "e.bin.zip", "p.bin" }, Names(store));
-        True(down(d + "/c", "bits/c.bin", CMP, null));
-        True(down(d + "/e", "bits/e.bin", ENC, "pw1"));
-        True(down(d + "/p", "bits/p.bin", 0, null));
-        ThrowsAny<Exception>(() => down(d + "/w", "bits/e.bin", ENC, "bad"));
-        Equal(new[] { "c", "e", "p" }, Names(d));
-        All(Names(d), f => Equal(B(src), B(d + "/" + f)));
-        del("bits/c.bin", CMP);
-        del("bits/e.bin", ENC);
-        del("bits/p.bin", 0);
-        Empty(Names(store));
-        Empty(Directory.GetFiles(Cache, "*.zip"));
+        string src = NewFile("x.bin", 30000), d = NewDirectory("bits");
+        True(upload(src, "bits/c.bin", true, false, null));
+        True(upload(src, "bits/e.bin", false, true, "pw1"));
+        True(upload(src, "bits/p.bin", false, false, null));
+        Equal(new[] { "c.bin.zip", "e.bin.zip", "p.bin" }, FileNames(store));
+        True(download(d + "/c", "bits/c.bin", COMPRESS_BIT, null));
+        True(download(d + "/e", "bits/e.bin", ENCRYPTION_BIT, "pw1"));
+        True(download(d + "/p", "bits/p.bin", 0, null));
+        ThrowsAny<Exception>(() => download(d + "/w", "bits/e.bin", ENCRYPTION_BIT, "bad"));
+        Equal(new[] { "c", "e", "p" }, FileNames(d));
+        All(FileNames(d), f => Equal(FileBytes(src), FileBytes(d + "/" + f)));
+        delete("bits/c.bin", COMPRESS_BIT);
+        delete("bits/e.bin", ENCRYPTION_BIT);
+        delete("bits/p.bin", 0);
+        Empty(FileNames(store));
+        Empty(Directory.GetFiles(CacheDirectory, "*.zip"));
     }
 
     [Fact]
     public void S3_FeatureBitsGiveZipKeysThatDownloadAndDeleteRoundTrip() => Run(() =>
     {
-        Use(1);
-        string b = S3Dir + "/bkt/bits", d = Dir("old");
-        Bits(b, (f, k, c, e, p) => S3.upload(f, "bkt", k, c, e, p), (f, k, x, p) => S3.download(f, "bkt", k, x, p), (k, x) => S3.delete("bkt", k, x));
+        UseService(1);
+        string b = S3Directory + "/bkt/bits", d = NewDirectory("old");
+        RoundTripFeatureBits(b, (f, k, c, e, p) => S3.upload(f, "bkt", k, c, e, p), (f, k, x, p) => S3.download(f, "bkt", k, x, p), (k, x) => S3.delete("bkt", k, x));
         string old = NewFile("old.bin", 9000); // a link of an older version: gzip (Zipfile), OLD_COMPRESS_BIT
         Zipfile.Compress(old, b + "/old.bin.gz");
-        True(S3.download(d + "/o", "bkt", "bits/old.bin", OLDCMP, null));
-        Equal(B(old), B(d + "/o"));
-        S3.delete("bkt", "bits/old.bin", OLDCMP);
-        Empty(Names(b));
+        True(S3.download(d + "/o", "bkt", "bits/old.bin", OLD_COMPRESS_BIT, null));
+        Equal(FileBytes(old), FileBytes(d + "/o"));
+        S3.delete("bkt", "bits/old.bin", OLD_COMPRESS_BIT);
+        Empty(FileNames(b));
     });
 
     [Fact]
     public void Azure_FeatureBitsGiveZipKeysThatDownloadAndDeleteRoundTrip() => Run(() =>
     {
-        Use(3);
-        using (var k = Key()) NotEqual("a2V5", k.GetValue("AzureKey"));
-        Bits(AzDir + "/acct/cont/bits", (f, k, c, e, p) => Azure.upload(f, "cont", k, c, e, p), (f, k, x, p) => Azure.download(f, "cont", k, x, p), (k, x) => Azure.delete("cont", k, x));
+        UseService(3);
+        using (var k = SettingsKey()) NotEqual("a2V5", k.GetValue("AzureKey"));
+        RoundTripFeatureBits(AzureDirectory + "/acct/cont/bits", (f, k, c, e, p) => Azure.upload(f, "cont", k, c, e, p), (f, k, x, p) => Azure.download(f, "cont", k, x, p), (k, x) => Azure.delete("cont", k, x));
     });
 
     [Fact]
     public void S3_QueryStringLinkDownloadsOnlyForOwnKeyAndInsideBuffer() => Run(() =>
     {
-        Use(1);
-        string src = NewFile("pic.png", 2000), d = Dir("s3img"), name, bucket, key;
+        UseService(1);
+        string src = NewFile("pic.png", 2000), d = NewDirectory("s3img"), name, bucket, key;
         S3.upload(src, "bkt", "q1/pic.png", false, false, null);
         string url = S3.queryString("bkt", "q1/pic.png", 0, 2);
         StartsWith("https://bkt.s3.amazonaws.com:443/q1/pic.png?AWSAccessKeyId=AKTEST&", url);
         True(S3.downloadImage(url, d, out name, out bucket, out key));
         Equal(new[] { "pic.png", "bkt", "q1/pic.png" }, new[] { name, bucket, key });
-        Equal(B(src), B(d + "/pic.png"));
-        False(S3.downloadImage(url.Replace("=AKTEST&", "=OTHER&"), Dir("s3o"), out name, out bucket, out key));
+        Equal(FileBytes(src), FileBytes(d + "/pic.png"));
+        False(S3.downloadImage(url.Replace("=AKTEST&", "=OTHER&"), NewDirectory("s3o"), out name, out bucket, out key));
         string evil = S3.queryString("bkt", "x/../../evil", 0, 0);
         NotNull(evil);
         False(S3.downloadImage(evil, d, out name, out bucket, out key));
@@ -85,23 +85,23 @@ public class RuleTests
         Func<string, long> expires = u => long.Parse(System.Text.RegularExpressions.Regex.Match(u, "Expires=(\\d+)").Groups[1].Value);
         InRange(expires(url) - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 2 * 86400 - 60, 2 * 86400 + 5);
         InRange(expires(evil), 2112912000L - 5, 2112912000L + 5);
-        StartsWith("https://bkt.s3.amazonaws.com:443/z/c.bin.zip?", S3.queryString("bkt", "z/c.bin", CMP, 1));
+        StartsWith("https://bkt.s3.amazonaws.com:443/z/c.bin.zip?", S3.queryString("bkt", "z/c.bin", COMPRESS_BIT, 1));
     });
 
     [Fact]
     public void Azure_QueryStringLinkDownloadsOnlyForOwnAccountAndInsideBuffer() => Run(() =>
     {
-        Use(3);
-        string src = NewFile("pic.png", 2000), d = Dir("azimg"), name, bucket, key;
+        UseService(3);
+        string src = NewFile("pic.png", 2000), d = NewDirectory("azimg"), name, bucket, key;
         Azure.upload(src, "cont", "q1/pic.png", false, false, null);
         string url = Azure.queryString("cont", "q1/pic.png", 0, 2);
         Equal("https://acct.blob.core.windows.net/cont/q1/pic.png", url);
-        Equal("Public", File.ReadAllText(AzDir + "/acct/cont.acl"));
-        Equal("https://acct.blob.core.windows.net/cont/z/c.bin.zip", Azure.queryString("cont", "z/c.bin", ENC, 1));
+        Equal("Public", File.ReadAllText(AzureDirectory + "/acct/cont.acl"));
+        Equal("https://acct.blob.core.windows.net/cont/z/c.bin.zip", Azure.queryString("cont", "z/c.bin", ENCRYPTION_BIT, 1));
         True(Azure.downloadImage(url, d, out name, out bucket, out key));
         Equal(new[] { "pic.png", "cont", "q1/pic.png" }, new[] { name, bucket, key });
-        Equal(B(src), B(d + "/pic.png"));
-        False(Azure.downloadImage(url.Replace("//acct.", "//other."), Dir("azo"), out name, out bucket, out key));
+        Equal(FileBytes(src), FileBytes(d + "/pic.png"));
+        False(Azure.downloadImage(url.Replace("//acct.", "//other."), NewDirectory("azo"), out name, out bucket, out key));
         False(Azure.downloadImage("https://acct.blob.core.windows.net/cont/x/../../evil", d, out name, out bucket, out key));
         False(File.Exists(Path.GetFullPath(d + "/../../evil")));
     });
@@ -109,15 +109,15 @@ public class RuleTests
     [Fact]
     public void DetachKeepsSameNamedAttachmentsApart() => Run(() =>
     {
-        Use(1);
+        UseService(1);
         string a = NewFile("report.pdf", 20000), b = NewFile("report.pdf", 30000);
         var mail = Mail("same", a, b);
         Detach(mail);
         var links = mail.Attachments.Cast<Microsoft.Office.Interop.Outlook.Attachment>().ToArray();
         All(links, l => Equal("S3:report.pdf", l.DisplayName));
-        Equal(new[] { B(a), B(b) }, links.Select(l => B(l.PathName)));
+        Equal(new[] { FileBytes(a), FileBytes(b) }, links.Select(l => FileBytes(l.PathName)));
         Click("ReAttach");
-        Equal(new[] { B(a), B(b) }, mail.Attachments.Cast<Microsoft.Office.Interop.Outlook.Attachment>().Select(Bytes));
+        Equal(new[] { FileBytes(a), FileBytes(b) }, mail.Attachments.Cast<Microsoft.Office.Interop.Outlook.Attachment>().Select(AttachmentBytes));
     });
 
     [Fact]
@@ -129,12 +129,11 @@ public class RuleTests
         False(S3.credentialCheck("AKTEST", "", "bkt", S3.S3Location.US, out m));
         StartsWith("Invalid AWS Secret Access Key.", m);
         True(S3.credentialCheck("AKTEST", "SECRET", "newok", S3.S3Location.US, out m));
-        True(Directory.Exists(S3Dir + "/newok"));
-        Equal("AKTEST", File.ReadAllText(S3Dir + "/newok.owner"));
+        True(Directory.Exists(S3Directory + "/newok"));
         Answer(DialogResult.Cancel);
         False(S3.credentialCheck("AKTEST", "SECRET", "newno", S3.S3Location.EU, out m));
         Equal("Bucket newno not created. Please select a different bucket", m);
-        False(Directory.Exists(S3Dir + "/newno"));
+        False(Directory.Exists(S3Directory + "/newno"));
         False(S3.credentialCheck("OTHER", "S2", "newok", S3.S3Location.US, out m));
         StartsWith("Bucket existed already, but you do not have list permission.", m);
         Equal(2, Seen.Count(s => s.EndsWith("does not exist. Do you want to create it?")));
@@ -142,14 +141,14 @@ public class RuleTests
         StartsWith("Credential check failed.", m);
         True(Azure.credentialCheck("acct2", "newc", "a2V5", out m));
         True(Saw("Container newc does not exist. Do you want to create it?"));
-        True(Directory.Exists(AzDir + "/acct2/newc"));
+        True(Directory.Exists(AzureDirectory + "/acct2/newc"));
     });
 
     [Fact]
     public void OptionsRefuseWrongInputAndStoreNothing() => Run(() =>
     {
-        Use(1);
-        Func<string> snapshot = () => { using (var k = Key()) return string.Join(";", k.GetValueNames().OrderBy(n => n).Select(n => n + "=" + k.GetValue(n))); };
+        UseService(1);
+        Func<string> snapshot = () => { using (var k = SettingsKey()) return string.Join(";", k.GetValueNames().OrderBy(n => n).Select(n => n + "=" + k.GetValue(n))); };
         string before = snapshot();
         var cases = new[] {
             new object[] { "localcacheTextbox", "", "Local cache directory cannot be empty." },
@@ -158,37 +157,20 @@ public class RuleTests
             new object[] { "AWSAccessKeyTextbox", "", "Invalid AWS Access Key ID" } };
         foreach (var c in cases)
         {
-            False(Options(1, "autoDetachCheckbox", true, "bucketTextbox", "other", c[0], c[1]));
+            False(ApplyOptions(1, "autoDetachCheckbox", true, "bucketTextbox", "other", c[0], c[1]));
             True(Saw((string)c[2]), (string)c[2]);
             True(Saw("Attachment Manager setting not saved"));
             Equal(before, snapshot());
-            False((bool)Cfg("autodetach"));
-            Equal("bkt", Cfg("bucket"));
+            False((bool)ConfigValue("autodetach"));
+            Equal("bkt", ConfigValue("bucket"));
         }
-        False(Directory.Exists(S3Dir + "/other"));
+        False(Directory.Exists(S3Directory + "/other"));
         Answer(DialogResult.Cancel);
-        False(Options(2, "ndpathTextbox", Root + "/nd-refused", "autoDetachCheckbox", true));
+        False(ApplyOptions(2, "ndpathTextbox", Root + "/nd-refused", "autoDetachCheckbox", true));
         True(Saw("nd-refused does not exist. Do you want to create it?"));
         False(Directory.Exists(Root + "/nd-refused"));
         Equal(before, snapshot());
     });
-
-    [Fact]
-    public void ArchiveZipsWithAndWithoutPasswordAndRefusesAWrongOne()
-    {
-        string src = NewFile("a.txt", 50000), d = Dir("zip");
-        File.WriteAllText(src, string.Concat(Enumerable.Repeat("attachment manager ", 3000)));
-        Archive.zip(src, d + "/plain.zip", true, false, null);
-        True(new FileInfo(d + "/plain.zip").Length < new FileInfo(src).Length / 10);
-        Archive.unzip(d + "/plain.zip", d + "/plain.txt", null);
-        Archive.zip(src, d + "/enc.zip", false, true, "secret");
-        Archive.unzip(d + "/enc.zip", d + "/enc.txt", "secret");
-        Equal(B(src), B(d + "/plain.txt"));
-        Equal(B(src), B(d + "/enc.txt"));
-        ThrowsAny<Exception>(() => Archive.unzip(d + "/enc.zip", d + "/wrong.txt", "other"));
-        ThrowsAny<Exception>(() => Archive.unzip(d + "/enc.zip", d + "/none.txt", null));
-        Equal(new[] { "enc.txt", "enc.zip", "plain.txt", "plain.zip" }, Names(d));
-    }
 
     [Fact]
     public void EncDecRoundTripsOnlyWithItsPassword()

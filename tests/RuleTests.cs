@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Office.Interop.Outlook;
 using ralvario;
 using Xunit;
 using static AddInFixture;
@@ -106,18 +107,67 @@ public class RuleTests
         False(File.Exists(Path.GetFullPath(d + "/../../evil")));
     });
 
+    static void SetConfig(string name, object value) => typeof(S3).Assembly.GetType("ralvario.Config").GetField(name).SetValue(null, value);
+
     [Fact]
-    public void DetachKeepsSameNamedAttachmentsApart() => Run(() =>
+    public void DetachLeavesShownImagesKeepsNamesAndOwnCopiesAndZipsNetworkDriveCopies() => Run(() =>
     {
+        // an image the body shows stays, with its cid, while embedded images are not detached
         UseService(1);
-        string a = NewFile("report.pdf", 20000), b = NewFile("report.pdf", 30000);
-        var mail = Mail("same", a, b);
+        var shown = Mail("shown", "inline:" + NewFile("photo.png", 20000));
+        Detach(shown);
+        Equal(OlAttachmentType.olByValue, AttachmentNamed(shown, "photo.png").Type);
+        Contains("<img src=\"cid:photo.png\">", shown.HTMLBody);
+
+        // files whose names are taken in the cache get numbered copies, and come back under their own names
+        UseService(1, "detachEmbeddedCheckbox", true, "subDirPathTextbox", "%S");
+        string a = NewFile("report.pdf", 20000), b = NewFile("report.pdf", 30000), pic = NewFile("photo.png", 500);
+        Directory.CreateDirectory(CacheDirectory + "/names");
+        File.WriteAllText(CacheDirectory + "/names/photo.png", "left by an earlier detach");
+        var mail = Mail("names", a, b, "inline:" + pic);
         Detach(mail);
-        var links = mail.Attachments.Cast<Microsoft.Office.Interop.Outlook.Attachment>().ToArray();
+        var links = mail.Attachments.Cast<Attachment>().ToArray();
         All(links, l => Equal("S3:report.pdf", l.DisplayName));
         Equal(new[] { FileBytes(a), FileBytes(b) }, links.Select(l => FileBytes(l.PathName)));
+        string s3pic = S3Directory + "/bkt/names/photo(2).png";
+        True(File.Exists(s3pic));
+
+        // a reply that quotes the message has no record of its image: its ReAttach leaves the cloud copy
+        var reply = Mail("reply");
+        reply.BodyFormat = OlBodyFormat.olFormatHTML;
+        reply.HTMLBody = mail.HTMLBody;
+        InboxExplorer.Select(new object[] { reply });
         Click("ReAttach");
-        Equal(new[] { FileBytes(a), FileBytes(b) }, mail.Attachments.Cast<Microsoft.Office.Interop.Outlook.Attachment>().Select(AttachmentBytes));
+        True(File.Exists(s3pic));
+        InboxExplorer.Select(new object[] { mail });
+        Click("ReAttach");
+        False(File.Exists(s3pic));
+        Equal(new[] { "report.pdf", "report.pdf", "photo.png" }, mail.Attachments.Cast<Attachment>().Select(x => x.FileName));
+        Equal(new[] { FileBytes(a), FileBytes(b), FileBytes(pic) }, mail.Attachments.Cast<Attachment>().Select(AttachmentBytes));
+        Contains("<img src=\"cid:photo.png\">", mail.HTMLBody);
+
+        // network drive copies are zipped when compressed or encrypted, and unzipped when fetched
+        UseService(2);
+        try
+        {
+            SetConfig("features", ENCRYPTION_BIT | COMPRESS_BIT);
+            SetConfig("randomkey", true);
+            string big = NewFile("big.bin", 20000);
+            var nd = Mail("ndzip", big);
+            Detach(nd);
+            string zip = StoredFile(NetworkDriveDirectory, "ndzip", "big.bin.zip");
+            NotNull(zip);
+            Null(StoredFile(NetworkDriveDirectory, "ndzip", "big.bin"));
+            File.Delete(AttachmentNamed(nd, "ND:big.bin").PathName);
+            Click("ReAttach");
+            Equal(FileBytes(big), AttachmentBytes(AttachmentNamed(nd, "big.bin")));
+            False(File.Exists(zip));
+        }
+        finally
+        {
+            SetConfig("features", 0);
+            SetConfig("randomkey", false);
+        }
     });
 
     [Fact]

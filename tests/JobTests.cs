@@ -94,8 +94,8 @@ public class JobTests
     public void Job03_DetachOfSeveralMessagesShowsProgressAndDetachesEach() => Run(() =>
     {
         UseService(2);
-        var m1 = Mail("sev1", NewFile("a.bin", 5000000));
-        var m2 = Mail("sev2", NewFile("b.bin", 5000000));
+        var m1 = Mail("sev1", NewFile("a.bin", 20000000));
+        var m2 = Mail("sev2", NewFile("b.bin", 20000000));
         Detach(m1, m2);
         True(Saw("Progress: Detaching attachments to the Cloud..."));
         False(IsOpen("Progress"));

@@ -114,11 +114,12 @@ namespace ralvario
                 Azure.upload(file, link.bucket, link.key, compress, encrypt, link.password);
             else
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(ndFile(link)));
+                string target = ndFile(link);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
                 if (zipped(link))
-                    Archive.zip(file, ndFile(link), compress, encrypt, link.password);
+                    Archive.zip(file, target, compress, encrypt, link.password);
                 else
-                    File.Copy(file, ndFile(link), true);
+                    File.Copy(file, target, true);
             }
         }
 

@@ -309,6 +309,7 @@ namespace ralvario
                         CloudLink link = links.Find(l => l.path.Length == 0 && l.bucket == bucket && l.key == name);
                         Outlook.Attachment image = attach(it, buffer + "/" + filename,
                             (link != null) ? link.name : Uri.UnescapeDataString(Path.GetFileName(filename)));
+                        File.Delete(buffer + "/" + filename); //the download was only needed to attach it
                         html = html.Replace(url, "cid:" + image.FileName);
                         if (link == null)
                             continue;

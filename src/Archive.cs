@@ -102,6 +102,7 @@ namespace ralvario
                 Trace.TraceError("Fail to unzip " + srcfile + ". Err: " + ex.Message);
                 try
                 {
+                    if (dststream != null) dststream.Close();
                     if (File.Exists(dstfile)) File.Delete(dstfile);
                 }
                 catch (Exception ex1)

@@ -2,6 +2,8 @@ using System;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Microsoft.Win32;
 using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace ralvario
 {
@@ -99,87 +101,113 @@ namespace ralvario
 
             RegistryKey savekey = Registry.CurrentUser.OpenSubKey(LicenseMan.registry2);
             Trace.Assert(savekey != null);
-
-            enable = (SERVICE)savekey.GetValue("enable", SERVICE.NO);
-
-            //standard feature
-            if (standardfeature)
+            try
             {
-                if ((int)savekey.GetValue("autodetach", 0) > 0)
-                    autodetach = true;
-                else
-                    autodetach = false;
 
-                if ((int)savekey.GetValue("detachembedded", 0) > 0)
-                    detachEmbedded = true;
-                else
-                    detachEmbedded = false;
+                enable = (SERVICE)savekey.GetValue("enable", SERVICE.NO);
 
-                localbuffer = (string)savekey.GetValue("localcache", null);
-                //upload path
-                subDirPath = (string)savekey.GetValue("subDirPath", "%Y_%M_%D_%A_%S");
-                minSize = (int)savekey.GetValue("minSize", 10);
-            }
-            //enterprise feature
-            if (enterprisefeature)
-            {
-                if ((int)savekey.GetValue("encrypt", 0) > 0)
-                    encrypt = true;
-                else
-                    encrypt = false;
-                if ((int)savekey.GetValue("compress", 0) > 0)
-                    compress = true;
-                else
-                    compress = false;
+                //standard feature
+                if (standardfeature)
+                {
+                    if ((int)savekey.GetValue("autodetach", 0) > 0)
+                        autodetach = true;
+                    else
+                        autodetach = false;
 
-                if ((int)savekey.GetValue("randomkey", 0) > 0)
-                    randomkey = true;
-                else
-                    randomkey = false;
+                    if ((int)savekey.GetValue("detachembedded", 0) > 0)
+                        detachEmbedded = true;
+                    else
+                        detachEmbedded = false;
 
-                encryptionkey = (string)savekey.GetValue("encryptkey", null);
-            }
+                    localbuffer = (string)savekey.GetValue("localcache", null);
+                    //upload path
+                    subDirPath = (string)savekey.GetValue("subDirPath", "%Y_%M_%D_%A_%S");
+                    minSize = (int)savekey.GetValue("minSize", 10);
+                }
+                //enterprise feature
+                if (enterprisefeature)
+                {
+                    if ((int)savekey.GetValue("encrypt", 0) > 0)
+                        encrypt = true;
+                    else
+                        encrypt = false;
+                    if ((int)savekey.GetValue("compress", 0) > 0)
+                        compress = true;
+                    else
+                        compress = false;
 
-            ndpath = (string)savekey.GetValue("ndpath", null);
+                    if ((int)savekey.GetValue("randomkey", 0) > 0)
+                        randomkey = true;
+                    else
+                        randomkey = false;
 
-            //s3
-            string key = (string)savekey.GetValue("AWSAccessKey", null);
-            if (key != null)
-                awsAccessKeyId = EncDec.Decrypt(key, PASSWORD);
+                    encryptionkey = (string)savekey.GetValue("encryptkey", null);
+                    if (encryptionkey != null)
+                        encryptionkey = unprotect(encryptionkey) ?? encryptionkey;
+                }
 
-            key = (string)savekey.GetValue("AWSSecretKey", null);
-            if (key != null)
-                awsSecretAccessKey = EncDec.Decrypt(key, PASSWORD);
+                ndpath = (string)savekey.GetValue("ndpath", null);
 
-            bucket = (string)savekey.GetValue("bucket", null);
-
-            if ((awsAccessKeyId != null) && (awsSecretAccessKey != null))
-                S3.init();
-
-            if ((int)savekey.GetValue("AzureTrial", 0) > 0)
-            {
-                azureTrial = true;
-                accountName = trialAccount;
-                base64Key = trialKey;
-            }
-            else
-            {
-                azureTrial = false;
-                accountName = (string)savekey.GetValue("AzureAccount", null);
-
-                key = (string)savekey.GetValue("AzureKey", null);
+                //s3
+                string key = (string)savekey.GetValue("AWSAccessKey", null);
                 if (key != null)
-                    base64Key = EncDec.Decrypt(key, PASSWORD);
+                    awsAccessKeyId = unprotect(key) ?? EncDec.Decrypt(key, PASSWORD);
+
+                key = (string)savekey.GetValue("AWSSecretKey", null);
+                if (key != null)
+                    awsSecretAccessKey = unprotect(key) ?? EncDec.Decrypt(key, PASSWORD);
+
+                bucket = (string)savekey.GetValue("bucket", null);
+
+                if ((awsAccessKeyId != null) && (awsSecretAccessKey != null))
+                    S3.init();
+
+                if ((int)savekey.GetValue("AzureTrial", 0) > 0)
+                {
+                    azureTrial = true;
+                    accountName = trialAccount;
+                    base64Key = trialKey;
+                }
+                else
+                {
+                    azureTrial = false;
+                    accountName = (string)savekey.GetValue("AzureAccount", null);
+
+                    key = (string)savekey.GetValue("AzureKey", null);
+                    if (key != null)
+                        base64Key = unprotect(key) ?? EncDec.Decrypt(key, PASSWORD);
+                }
+
+                container = (string)savekey.GetValue("AzureContainer", null);
+
+                if ((accountName != null) && (base64Key != null))
+                    Azure.init();
+
+                Newmail.initEvent();
             }
+            finally
+            {
+                savekey.Close();
+            }
+        }
 
-            container = (string)savekey.GetValue("AzureContainer", null);
+        //cloud keys and the encryption password are stored protected for the current user
+        public static string protect(string text)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(text), null, DataProtectionScope.CurrentUser));
+        }
 
-            if ((accountName != null) && (base64Key != null))
-                Azure.init();
-
-            Newmail.initEvent();
-
-            savekey.Close();
+        //null for a value that protect did not write: one stored before, with PASSWORD or plain
+        public static string unprotect(string stored)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         public const string trialAccount = "YOUR_AZURE_TRIAL_ACCOUNT"; //Azure storage account (not storage server) name

@@ -21,8 +21,8 @@ namespace ralvario
     public partial class Options : UserControl, PropertyPage
     {
         /// <summary>
-        /// Stored cloud keys are encrypted with this value, and LoadOptions decrypts them with it.
-        /// It must stay the same for keys already in the registry to be read back.
+        /// Cloud keys stored before Config.protect were encrypted with this value, and LoadOptions
+        /// still decrypts them with it. It must stay the same for those keys to be read back.
         /// </summary>
         const string PASSWORD = "CLOUDKEY_PLACEHOLDER_PWD";
 
@@ -216,12 +216,6 @@ namespace ralvario
                     MessageBox.Show(errmsg);
                     return false;
                 }
-                // This message is only a warning; saving continues.
-                if (detachEmbeddedCheckbox.Checked)
-                {
-                    MessageBox.Show("To enable image detaching for Azure, we have to set the blob permission public. "
-                        + "Please make sure to pick a cryptic blob container name to secure your data. Please see our online FAQ for more details.");
-                }
             }
             #region Store preferences to registry
             //store preferences to registry on a per-user basis
@@ -251,7 +245,7 @@ namespace ralvario
                 currentUserKey.SetValue("encrypt", encryptCheckbox.Checked, RegistryValueKind.DWord);
                 currentUserKey.SetValue("compress", compressCheckbox.Checked, RegistryValueKind.DWord);
                 currentUserKey.SetValue("randomkey", randomkeyCheckbox.Checked, RegistryValueKind.DWord);
-                string encryptkey = encryptKeyTextbox.Text;
+                string encryptkey = Config.protect(encryptKeyTextbox.Text);
                 currentUserKey.SetValue("encryptkey", encryptkey, RegistryValueKind.String);
             }
             if (cloudComboBox.SelectedIndex == 2)
@@ -262,11 +256,11 @@ namespace ralvario
             if (cloudComboBox.SelectedIndex == 1)
             {
                 currentUserKey.SetValue("enable", Config.SERVICE.S3, RegistryValueKind.DWord);
-                // Cloud credentials go through EncDec before storage. The bucket, EU flag and
+                // Cloud credentials are protected before storage. The bucket, EU flag and
                 // Azure account and container are stored as entered.
-                string awskey = EncDec.Encrypt(AWSAccessKeyTextbox.Text, PASSWORD);
+                string awskey = Config.protect(AWSAccessKeyTextbox.Text);
                 currentUserKey.SetValue("AWSAccessKey", awskey, RegistryValueKind.String);
-                string awssecret = EncDec.Encrypt(AWSSecretKeyTextbox.Text, PASSWORD);
+                string awssecret = Config.protect(AWSSecretKeyTextbox.Text);
                 currentUserKey.SetValue("AWSSecretKey", awssecret, RegistryValueKind.String);
                 currentUserKey.SetValue("bucket", bucketTextbox.Text.ToLower(), RegistryValueKind.String);
                 currentUserKey.SetValue("eu", euCheckbox.Checked, RegistryValueKind.DWord);
@@ -275,7 +269,7 @@ namespace ralvario
             {
                 currentUserKey.SetValue("enable", Config.SERVICE.AZ, RegistryValueKind.DWord);
                 currentUserKey.SetValue("AzureAccount", azureAccountTextbox.Text, RegistryValueKind.String);
-                string azurekey = EncDec.Encrypt(azureKeyTextbox.Text, PASSWORD);
+                string azurekey = Config.protect(azureKeyTextbox.Text);
                 currentUserKey.SetValue("AzureKey", azurekey, RegistryValueKind.String);
                 currentUserKey.SetValue("AzureContainer", azureContainerTextbox.Text, RegistryValueKind.String);
             }            
@@ -590,7 +584,7 @@ namespace ralvario
             string encryptkeyfromreg = (string)currentUserKey.GetValue("encryptkey", null);
             if (encryptkeyfromreg != null)
             {
-                encryptKeyTextbox.Text = encryptkeyfromreg;
+                encryptKeyTextbox.Text = Config.unprotect(encryptkeyfromreg) ?? encryptkeyfromreg;
             }
 
             string ndpathfromreg = (string)currentUserKey.GetValue("ndpath", null);
@@ -603,7 +597,7 @@ namespace ralvario
             string decryptedStr;
             if (encryptedStr != null)
             {
-                decryptedStr = EncDec.Decrypt(encryptedStr, PASSWORD);
+                decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
                 // A null result from Decrypt leaves the textbox as it was.
                 if (decryptedStr != null)
                 {
@@ -614,7 +608,7 @@ namespace ralvario
             encryptedStr = (string)currentUserKey.GetValue("AWSSecretKey", null);
             if (encryptedStr != null)
             {
-                decryptedStr = EncDec.Decrypt(encryptedStr, PASSWORD);
+                decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
                 if (decryptedStr != null)
                 {
                     AWSSecretKeyTextbox.Text = decryptedStr;
@@ -644,7 +638,7 @@ namespace ralvario
             encryptedStr = (string)currentUserKey.GetValue("AzureKey", null);
             if (encryptedStr != null)
             {
-                decryptedStr = EncDec.Decrypt(encryptedStr, PASSWORD);
+                decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
                 if (decryptedStr != null)
                 {
                     azureKeyTextbox.Text = decryptedStr;

@@ -9,6 +9,8 @@ using Microsoft.Samples.ServiceHosting.StorageClient;
 using Redemption;
 using System.Web;
 using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace ralvario {
     /// <summary>
@@ -83,6 +85,9 @@ namespace ralvario {
                     MessageBoxDefaultButton.Button1);
                     if (result==DialogResult.OK) {
                         container.CreateContainer(null, ContainerAccessControl.Private);
+                    } else {
+                        message = "Container "+ containerName +" not created. Please select a different container";
+                        return false;
                     }
                 }
                   
@@ -119,7 +124,7 @@ namespace ralvario {
                 fs = System.IO.File.OpenRead(inputfile);
                 BlobContainer container = blobStorage.GetBlobContainer(bucket);
                 if (bucket.Equals("ralvario") && !container.DoesContainerExist())
-                    container.CreateContainer(null, ContainerAccessControl.Public);
+                    container.CreateContainer(null, ContainerAccessControl.Private);
                 BlobProperties properties = new BlobProperties(key);
                 properties.ContentType = "application/octet-stream";
                 BlobContents contents = new BlobContents(fs);
@@ -199,10 +204,14 @@ namespace ralvario {
             
             BlobContainer container=null;
             String download;
+            // A read-only shared access signature of this blob, until the link expires (days 0: as S3's longest)
+            String expiry = ((days == 0) ? new DateTime(2036, 12, 15) : DateTime.UtcNow.AddDays(days)).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", System.Globalization.CultureInfo.InvariantCulture);
+            String signature;
             try {
                 container = blobStorage.GetBlobContainer(bucket);
-                // This public read access
-                container.SetContainerAccessControl(ContainerAccessControl.Public);
+                HMACSHA256 hmac = new HMACSHA256(Convert.FromBase64String(Config.base64Key));
+                signature = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(
+                    "r\n\n" + expiry + "\n/" + Config.accountName + "/" + bucket + "/" + key + "\n\n2012-02-12")));
             } catch (Exception e) {
                 Trace.TraceError("Azure url query failure. Err: "+e.Message);
                 return null;
@@ -212,7 +221,8 @@ namespace ralvario {
             // If download contains space, need to convert them into + or %20
             // %20 not working so using +
             download=download.Replace(' ','+');
-            return "https://"+download;          
+            return "https://"+download+"?sv=2012-02-12&se="+Uri.EscapeDataString(expiry)
+                            +"&sr=b&sp=r&sig="+Uri.EscapeDataString(signature);
         }
         public static void delete(String bucket, String key,
                             int features) {
@@ -234,6 +244,8 @@ namespace ralvario {
             key = null;
             filename = null;
             url = url.Replace('+', ' ');
+            if (url.IndexOf('?') > 0)
+                url = url.Substring(0, url.IndexOf('?'));
 
             int idx = url.IndexOf(".blob.core.windows.net/");
             if (idx < 1)

@@ -7,28 +7,24 @@ namespace ralvario
     {
         public static void Compress(string srcFile, string dstFile)
         {
-            Stream copyFrom = File.OpenRead(srcFile);
-            Stream copyTo = File.Create(dstFile);
+            using (Stream copyFrom = File.OpenRead(srcFile))
+            using (Stream copyTo = File.Create(dstFile))
             using(GZipStream compress = new GZipStream(copyTo, CompressionMode.Compress))
             {
                 Pump(copyFrom, compress);
                 compress.Close();
             }
-            copyTo.Close();
-            copyFrom.Close();
         }
 
         public static void Decompress(string srcFile, string dstFile)
         {
-            Stream copyFrom = File.OpenRead(srcFile);
-            Stream copyTo = File.Create(dstFile);
+            using (Stream copyFrom = File.OpenRead(srcFile))
+            using (Stream copyTo = File.Create(dstFile))
             using (GZipStream decompress = new GZipStream(copyFrom, CompressionMode.Decompress))
             {
                 Pump(decompress, copyTo);
                 decompress.Close();
             }
-            copyTo.Close();
-            copyFrom.Close();
 
         }
         public static void Pump(Stream input, Stream output)

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Outlook;
@@ -49,8 +52,11 @@ public class JobTests
         using (var k = SettingsKey())
         {
             Equal(new object[] { "setb", "%S_%Y", 25 }, new[] { "bucket", "subDirPath", "minSize" }.Select(n => k.GetValue(n)));
-            Matches("^[0-9a-f]{16,}$", (string)k.GetValue("AWSAccessKey"));
-            Matches("^[0-9a-f]{16,}$", (string)k.GetValue("AWSSecretKey"));
+            Equal(new[] { "AKTEST", "SECRET" }, new[] { "AWSAccessKey", "AWSSecretKey" }.Select(n =>
+                Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String((string)k.GetValue(n)), null, DataProtectionScope.CurrentUser))));
+            // the enterprise page's password is stored protected too; a key stored before protection is still read
+            k.SetValue("encryptkey", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes("zip pw"), null, DataProtectionScope.CurrentUser)));
+            k.SetValue("AWSSecretKey", ralvario.EncDec.Encrypt("SECRET", (string)typeof(ralvario.Options).GetField("PASSWORD", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)));
         }
         Equal("AKTEST", ConfigValue("awsAccessKeyId"));
         OptionsDialog d;
@@ -58,7 +64,9 @@ public class JobTests
         Equal(1, FieldOf<ComboBox>(p, "cloudComboBox").SelectedIndex);
         Equal(new[] { "AKTEST", "SECRET", "setb", "%S_%Y", "25", CacheDirectory.Replace('/', '\\') },
             new[] { "AWSAccessKey", "AWSSecretKey", "bucket", "subDirPath", "size", "localcache" }.Select(n => FieldOf<TextBox>(p, n + "Textbox").Text));
+        Equal("zip pw", FieldOf<TextBox>(p, "encryptKeyTextbox").Text);
         d.Close();
+        using (var k = SettingsKey()) k.DeleteValue("encryptkey");
         string nd = Root + "/nd-new";
         UseService(2, "ndpathTextbox", nd);
         True(Saw("Directory " + nd + " does not exist. Do you want to create it?"));
@@ -299,6 +307,12 @@ public class JobTests
         True(File.Exists(S3Directory + "/bkt/" + key));
         Equal(0, Outlook.Inspectors.Count);
         True(sent.HTMLBody.IndexOf("doc.pdf</a>") < sent.HTMLBody.IndexOf("</body>"), sent.HTMLBody); // the link is in the body
+
+        UseService(3); // Azure: a signed link that expires, in a container that stays private
+        url = AttachViaCloud(out compose, doc);
+        True(ralvario.Azure.downloadImage(url, buf, out name, out bucket, out key));
+        Contains("&se=" + DateTime.UtcNow.AddDays(3).ToString("yyyy-MM-dd"), url);
+        Equal("Private", File.ReadAllText(AzureDirectory + "/acct/ralvario.acl"));
     });
 
     [Fact]

@@ -96,9 +96,14 @@ public class RuleTests
         string src = NewFile("pic.png", 2000), d = NewDirectory("azimg"), name, bucket, key;
         Azure.upload(src, "cont", "q1/pic.png", false, false, null);
         string url = Azure.queryString("cont", "q1/pic.png", 0, 2);
-        Equal("https://acct.blob.core.windows.net/cont/q1/pic.png", url);
-        Equal("Public", File.ReadAllText(AzureDirectory + "/acct/cont.acl"));
-        Equal("https://acct.blob.core.windows.net/cont/z/c.bin.zip", Azure.queryString("cont", "z/c.bin", ENCRYPTION_BIT, 1));
+        StartsWith("https://acct.blob.core.windows.net/cont/q1/pic.png?sv=2012-02-12&se=", url);
+        Equal("Private", File.ReadAllText(AzureDirectory + "/acct/cont.acl"));
+        // a read-only signature of the blob with the account key, until the days given end (0: as S3's longest)
+        var query = System.Web.HttpUtility.ParseQueryString(new Uri(url).Query);
+        InRange(DateTime.Parse(query["se"]).ToUniversalTime() - DateTime.UtcNow, TimeSpan.FromDays(2) - TimeSpan.FromMinutes(1), TimeSpan.FromDays(2));
+        Equal(Convert.ToBase64String(new System.Security.Cryptography.HMACSHA256(Convert.FromBase64String("a2V5")).ComputeHash(
+            System.Text.Encoding.UTF8.GetBytes("r\n\n" + query["se"] + "\n/acct/cont/q1/pic.png\n\n2012-02-12"))), query["sig"]);
+        StartsWith("https://acct.blob.core.windows.net/cont/z/c.bin.zip?sv=2012-02-12&se=2036-12-15T00%3A00%3A00Z&sr=b&sp=r&sig=", Azure.queryString("cont", "z/c.bin", ENCRYPTION_BIT, 0));
         True(Azure.downloadImage(url, d, out name, out bucket, out key));
         Equal(new[] { "pic.png", "cont", "q1/pic.png" }, new[] { name, bucket, key });
         Equal(FileBytes(src), FileBytes(d + "/pic.png"));

@@ -153,15 +153,6 @@ namespace Microsoft.Samples.ServiceHosting.StorageClient
             });
         }
 
-        public void SetContainerAccessControl(ContainerAccessControl accessControl)
-        {
-            storage.Run(() =>
-            {
-                File.WriteAllText(ExistingFolder() + ".acl", accessControl.ToString());
-                return true;
-            });
-        }
-
         // False if the blob exists and overwrite is false.
         public bool CreateBlob(BlobProperties properties, BlobContents contents, bool overwrite)
         {

@@ -101,9 +101,9 @@ namespace ralvario
 
             RegistryKey savekey = Registry.CurrentUser.OpenSubKey(LicenseMan.registry2);
             Trace.Assert(savekey != null);
+
             try
             {
-
                 enable = (SERVICE)savekey.GetValue("enable", SERVICE.NO);
 
                 //standard feature

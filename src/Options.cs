@@ -493,164 +493,169 @@ namespace ralvario
             currentUserKey = Registry.CurrentUser.OpenSubKey(LicenseMan.registry2);
             Trace.Assert(currentUserKey != null);
 
-            // This ensures a valid selection before the registry is read. A stored "enable" value
-            // matching none of the four services leaves this selection in place.
-            if (cloudComboBox.SelectedIndex == -1)
+            try
             {
-                cloudComboBox.SelectedIndex = 0;
-            }
-
-            Config.SERVICE service = (Config.SERVICE)currentUserKey.GetValue("enable", Config.SERVICE.NO);
-
-            // Combo indexes follow the designer's item order: 0 none, 1 S3, 2 ND, 3 Azure.
-            // SaveOptions maps them back to the same SERVICE values, so both mappings must change
-            // together.
-            if (service == Config.SERVICE.NO)			//options:no management, ND, S3, Azure
-            {
-                cloudComboBox.SelectedIndex = 0;
-            }
-            else if (service == Config.SERVICE.ND)
-            {
-                cloudComboBox.SelectedIndex = 2;
-            }
-            else if (service == Config.SERVICE.S3)
-            {
-                cloudComboBox.SelectedIndex = 1;
-            }
-            else if (service == Config.SERVICE.AZ)
-            {
-                cloudComboBox.SelectedIndex = 3;
-            }
-
-
-            // Flags are stored as DWORDs, so GetValue returns a boxed int. A value of another kind
-            // under this name makes the cast throw.
-            if ((int)currentUserKey.GetValue("autodetach", 0) > 0)
-            {
-                autoDetachCheckbox.Checked = true;
-            }
-            else
-            {
-                autoDetachCheckbox.Checked = false;
-            }
-
-            if ((int)currentUserKey.GetValue("detachembedded", 0) > 0)
-            {
-                detachEmbeddedCheckbox.Checked = true;
-            }
-            else
-            {
-                detachEmbeddedCheckbox.Checked = false;
-            }
-
-            string localcachefromreg = (string)currentUserKey.GetValue("localcache", null);
-            if (localcachefromreg != null)
-            {
-                localcacheTextbox.Text = localcachefromreg.Replace('/', '\\'); //in registry, forward slash "/" is used. For display, backslash "\" is used
-            }
-
-            // When no pattern is stored, this default is shown and, on the next save, written.
-            subDirPathTextbox.Text = (string)currentUserKey.GetValue("subDirPath", "%Y_%M_%D_%A_%S");
-
-            // The default is 10 KB when the value is absent.
-            int sizeint = (int)currentUserKey.GetValue("minSize", 10);
-            sizeTextbox.Text = sizeint.ToString();
-
-            if ((int)currentUserKey.GetValue("encrypt", 0) > 0)
-            {
-                encryptCheckbox.Checked = true;
-            }
-            else
-            {
-                encryptCheckbox.Checked = false;
-            }
-            if ((int)currentUserKey.GetValue("compress", 0) > 0)
-            {
-                compressCheckbox.Checked = true;
-            }
-            else
-            {
-                compressCheckbox.Checked = false;
-            }
-            if ((int)currentUserKey.GetValue("randomkey", 0) > 0)
-            {
-                randomkeyCheckbox.Checked = true;
-            }
-            else
-            {
-                randomkeyCheckbox.Checked = false;
-            }
-
-            string encryptkeyfromreg = (string)currentUserKey.GetValue("encryptkey", null);
-            if (encryptkeyfromreg != null)
-            {
-                encryptKeyTextbox.Text = Config.unprotect(encryptkeyfromreg) ?? encryptkeyfromreg;
-            }
-
-            string ndpathfromreg = (string)currentUserKey.GetValue("ndpath", null);
-            if (ndpathfromreg != null)
-            {
-                ndpathTextbox.Text = ndpathfromreg.Replace('/', '\\');  //in registry, forward slash "/" is used. For display, backslash "\" is used.
-            }
-
-            string encryptedStr = (string)currentUserKey.GetValue("AWSAccessKey", null);
-            string decryptedStr;
-            if (encryptedStr != null)
-            {
-                decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
-                // A null result from Decrypt leaves the textbox as it was.
-                if (decryptedStr != null)
+                // This ensures a valid selection before the registry is read. A stored "enable" value
+                // matching none of the four services leaves this selection in place.
+                if (cloudComboBox.SelectedIndex == -1)
                 {
-                    AWSAccessKeyTextbox.Text = decryptedStr;
+                    cloudComboBox.SelectedIndex = 0;
+                }
+
+                Config.SERVICE service = (Config.SERVICE)currentUserKey.GetValue("enable", Config.SERVICE.NO);
+
+                // Combo indexes follow the designer's item order: 0 none, 1 S3, 2 ND, 3 Azure.
+                // SaveOptions maps them back to the same SERVICE values, so both mappings must change
+                // together.
+                if (service == Config.SERVICE.NO)			//options:no management, ND, S3, Azure
+                {
+                    cloudComboBox.SelectedIndex = 0;
+                }
+                else if (service == Config.SERVICE.ND)
+                {
+                    cloudComboBox.SelectedIndex = 2;
+                }
+                else if (service == Config.SERVICE.S3)
+                {
+                    cloudComboBox.SelectedIndex = 1;
+                }
+                else if (service == Config.SERVICE.AZ)
+                {
+                    cloudComboBox.SelectedIndex = 3;
+                }
+
+
+                // Flags are stored as DWORDs, so GetValue returns a boxed int. A value of another kind
+                // under this name makes the cast throw.
+                if ((int)currentUserKey.GetValue("autodetach", 0) > 0)
+                {
+                    autoDetachCheckbox.Checked = true;
+                }
+                else
+                {
+                    autoDetachCheckbox.Checked = false;
+                }
+
+                if ((int)currentUserKey.GetValue("detachembedded", 0) > 0)
+                {
+                    detachEmbeddedCheckbox.Checked = true;
+                }
+                else
+                {
+                    detachEmbeddedCheckbox.Checked = false;
+                }
+
+                string localcachefromreg = (string)currentUserKey.GetValue("localcache", null);
+                if (localcachefromreg != null)
+                {
+                    localcacheTextbox.Text = localcachefromreg.Replace('/', '\\'); //in registry, forward slash "/" is used. For display, backslash "\" is used
+                }
+
+                // When no pattern is stored, this default is shown and, on the next save, written.
+                subDirPathTextbox.Text = (string)currentUserKey.GetValue("subDirPath", "%Y_%M_%D_%A_%S");
+
+                // The default is 10 KB when the value is absent.
+                int sizeint = (int)currentUserKey.GetValue("minSize", 10);
+                sizeTextbox.Text = sizeint.ToString();
+
+                if ((int)currentUserKey.GetValue("encrypt", 0) > 0)
+                {
+                    encryptCheckbox.Checked = true;
+                }
+                else
+                {
+                    encryptCheckbox.Checked = false;
+                }
+                if ((int)currentUserKey.GetValue("compress", 0) > 0)
+                {
+                    compressCheckbox.Checked = true;
+                }
+                else
+                {
+                    compressCheckbox.Checked = false;
+                }
+                if ((int)currentUserKey.GetValue("randomkey", 0) > 0)
+                {
+                    randomkeyCheckbox.Checked = true;
+                }
+                else
+                {
+                    randomkeyCheckbox.Checked = false;
+                }
+
+                string encryptkeyfromreg = (string)currentUserKey.GetValue("encryptkey", null);
+                if (encryptkeyfromreg != null)
+                {
+                    encryptKeyTextbox.Text = Config.unprotect(encryptkeyfromreg) ?? encryptkeyfromreg;
+                }
+
+                string ndpathfromreg = (string)currentUserKey.GetValue("ndpath", null);
+                if (ndpathfromreg != null)
+                {
+                    ndpathTextbox.Text = ndpathfromreg.Replace('/', '\\');  //in registry, forward slash "/" is used. For display, backslash "\" is used.
+                }
+
+                string encryptedStr = (string)currentUserKey.GetValue("AWSAccessKey", null);
+                string decryptedStr;
+                if (encryptedStr != null)
+                {
+                    decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
+                    // A null result from Decrypt leaves the textbox as it was.
+                    if (decryptedStr != null)
+                    {
+                        AWSAccessKeyTextbox.Text = decryptedStr;
+                    }
+                }
+
+                encryptedStr = (string)currentUserKey.GetValue("AWSSecretKey", null);
+                if (encryptedStr != null)
+                {
+                    decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
+                    if (decryptedStr != null)
+                    {
+                        AWSSecretKeyTextbox.Text = decryptedStr;
+                    }
+                }
+
+                string bucketfromreg = (string)currentUserKey.GetValue("bucket", null);
+                if (bucketfromreg != null)
+                {
+                    bucketTextbox.Text = bucketfromreg;
+                }
+
+                if ((int)currentUserKey.GetValue("eu", 0) > 0)
+                {
+                    euCheckbox.Checked = true;
+                }
+                else
+                {
+                    euCheckbox.Checked = false;
+                }
+
+                string azureAccountfromreg = (string)currentUserKey.GetValue("AzureAccount", null);
+                if (azureAccountfromreg != null)
+                {
+                    azureAccountTextbox.Text = azureAccountfromreg;
+                }
+                encryptedStr = (string)currentUserKey.GetValue("AzureKey", null);
+                if (encryptedStr != null)
+                {
+                    decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
+                    if (decryptedStr != null)
+                    {
+                        azureKeyTextbox.Text = decryptedStr;
+                    }
+                }
+                string azureContainerfromreg = (string)currentUserKey.GetValue("AzureContainer", null);
+                if (azureContainerfromreg != null)
+                {
+                    azureContainerTextbox.Text = azureContainerfromreg;
                 }
             }
-
-            encryptedStr = (string)currentUserKey.GetValue("AWSSecretKey", null);
-            if (encryptedStr != null)
+            finally
             {
-                decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
-                if (decryptedStr != null)
-                {
-                    AWSSecretKeyTextbox.Text = decryptedStr;
-                }
+                currentUserKey.Close();
             }
-
-            string bucketfromreg = (string)currentUserKey.GetValue("bucket", null);
-            if (bucketfromreg != null)
-            {
-                bucketTextbox.Text = bucketfromreg;
-            }
-
-            if ((int)currentUserKey.GetValue("eu", 0) > 0)
-            {
-                euCheckbox.Checked = true;
-            }
-            else
-            {
-                euCheckbox.Checked = false;
-            }
-
-            string azureAccountfromreg = (string)currentUserKey.GetValue("AzureAccount", null);
-            if (azureAccountfromreg != null)
-            {
-                azureAccountTextbox.Text = azureAccountfromreg;
-            }
-            encryptedStr = (string)currentUserKey.GetValue("AzureKey", null);
-            if (encryptedStr != null)
-            {
-                decryptedStr = Config.unprotect(encryptedStr) ?? EncDec.Decrypt(encryptedStr, PASSWORD);
-                if (decryptedStr != null)
-                {
-                    azureKeyTextbox.Text = decryptedStr;
-                }
-            }
-            string azureContainerfromreg = (string)currentUserKey.GetValue("AzureContainer", null);
-            if (azureContainerfromreg != null)
-            {
-                azureContainerTextbox.Text = azureContainerfromreg;
-            }
-
-            currentUserKey.Close();
             // Filling the controls above fires Changed and cloud_SelectionChanged, which mark the
             // page dirty. This resets it so a freshly loaded page starts clean.
             this.OnDirty(false);

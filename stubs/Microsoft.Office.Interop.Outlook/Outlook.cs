@@ -25,6 +25,11 @@ namespace Microsoft.Office.Interop.Outlook
         {
             return _list.ToArray().GetEnumerator();
         }
+
+        internal void Remove(T item)
+        {
+            _list.Remove(item);
+        }
     }
 
     public class Application : ApplicationEvents_11_Event
@@ -151,11 +156,6 @@ namespace Microsoft.Office.Interop.Outlook
             if (ItemAdd != null)
                 ItemAdd(item);
         }
-
-        internal void Remove(OutlookItem item)
-        {
-            _list.Remove(item);
-        }
     }
 
     public class Explorers : OneBased<Explorer>
@@ -177,11 +177,6 @@ namespace Microsoft.Office.Interop.Outlook
             if (NewExplorer != null)
                 NewExplorer(explorer);
             return explorer;
-        }
-
-        internal void Remove(Explorer explorer)
-        {
-            _list.Remove(explorer);
         }
     }
 
@@ -275,11 +270,6 @@ namespace Microsoft.Office.Interop.Outlook
             if (NewInspector != null)
                 NewInspector(inspector);
             return inspector;
-        }
-
-        internal void Remove(Inspector inspector)
-        {
-            _list.Remove(inspector);
         }
     }
 
@@ -477,11 +467,6 @@ namespace Microsoft.Office.Interop.Outlook
             att.DisplayName = DisplayName as string ?? att.FileName;
             _list.Add(att);
             return att;
-        }
-
-        internal void Remove(Attachment att)
-        {
-            _list.Remove(att);
         }
 
         internal int IndexOf(Attachment att)

@@ -72,11 +72,11 @@ namespace ralvario {
                         String base64Key, out String message) {
             message = null;
             try {
-                StorageAccountInfo yblobStorageAccount = new StorageAccountInfo(
+                StorageAccountInfo storageAccount = new StorageAccountInfo(
                     new Uri(URI), false, accountName, base64Key);
-                BlobStorage yblobStorage = BlobStorage.Create(yblobStorageAccount);
-                yblobStorage.RetryPolicy = RetryPolicies.RetryN(2, TimeSpan.FromMilliseconds(100));
-                BlobContainer container = yblobStorage.GetBlobContainer(containerName);
+                BlobStorage storage = BlobStorage.Create(storageAccount);
+                storage.RetryPolicy = RetryPolicies.RetryN(2, TimeSpan.FromMilliseconds(100));
+                BlobContainer container = storage.GetBlobContainer(containerName);
                 if (!container.DoesContainerExist()) {
                     DialogResult result = MessageBox.Show("Container "+containerName+" does not exist. Do you want to create it?",
                     "RalvaRio AttachmentManager",
@@ -150,8 +150,8 @@ namespace ralvario {
             String targetFile = null;
             BlobContainer container = null;
         
-            Boolean decompress = ((features & 4)> 0);
-            Boolean decrypt =((features & 8) > 0);
+            Boolean decompress = ((features & Config.COMPRESS_BIT) > 0);
+            Boolean decrypt = ((features & Config.ENCRYPTION_BIT) > 0);
             if (decrypt || decompress)
                 key = key + ".zip";
 
@@ -199,7 +199,7 @@ namespace ralvario {
         }
         public static String queryString(String bucket, String key,
                             int features, int days) {
-            if (((features & 4) > 0)|| ((features & 8) > 0))
+            if (((features & Config.ENCRYPTION_BIT) > 0) || ((features & Config.COMPRESS_BIT) > 0))
                 key = key + ".zip";
             
             BlobContainer container=null;
@@ -226,9 +226,9 @@ namespace ralvario {
         }
         public static void delete(String bucket, String key,
                             int features) {
-            Boolean yencrypt = ((features & 8) > 0);
-            Boolean yzip = ((features & 4) > 0);
-            if (yzip || yencrypt)
+            Boolean encrypt = ((features & Config.ENCRYPTION_BIT) > 0);
+            Boolean compress = ((features & Config.COMPRESS_BIT) > 0);
+            if (compress || encrypt)
                 key = key + ".zip";
             try {
                 BlobContainer container = blobStorage.GetBlobContainer(bucket);
@@ -297,7 +297,7 @@ namespace ralvario {
             message = null;
             BucketAddResponse addResponse = null;
             BucketAddRequest addRequest = null;
-            BucketListResponse btesponse = null;
+            BucketListResponse listResponse = null;
             BucketListRequest listRequest = null;
             ThreeSharpConfig config = new ThreeSharpConfig();
             config.AwsAccessKeyID = awsAcessKey;
@@ -305,8 +305,8 @@ namespace ralvario {
             IThreeSharp service = new ThreeSharpQuery(config);
             try {
                 listRequest = new BucketListRequest(bucketName);
-                btesponse = service.BucketList(listRequest);
-                btesponse.StreamResponseToString();
+                listResponse = service.BucketList(listRequest);
+                listResponse.StreamResponseToString();
             } catch (ThreeSharpException tse) {
 
                 if (tse.ErrorCode == "InvalidAccessKeyId") {
@@ -357,8 +357,8 @@ namespace ralvario {
                 message = "Problem occurred when checking S3. Network problem? Error message: "+e.Message;
                 return false;
             } finally {
-                if (btesponse != null && btesponse.DataStream!=null)
-                    btesponse.DataStream.Close();
+                if (listResponse != null && listResponse.DataStream!=null)
+                    listResponse.DataStream.Close();
             }
 
             return true;
@@ -424,20 +424,20 @@ namespace ralvario {
             // default do not decrypt or decompress
             String targetFile = null;
 
-            Boolean decrypt = ((features & 1) > 0);
-            Boolean decompress = ((features & 4) > 0);
-            Boolean yzip = ((features & 2) > 0);
-            Boolean yunzip = ((features & 8) > 0);
+            Boolean decrypt = ((features & Config.OLD_ENCRYPTION_BIT) > 0);
+            Boolean decompress = ((features & Config.COMPRESS_BIT) > 0);
+            Boolean gunzip = ((features & Config.OLD_COMPRESS_BIT) > 0);
+            Boolean unzip = ((features & Config.ENCRYPTION_BIT) > 0);
 
-            if (yzip) // gzip
+            if (gunzip) // gzip
                 key = key + ".gz";
             if (decrypt)
                 key = key + ".encrypt";
-	        if (decompress || yunzip)
+            if (decompress || unzip)
                 key = key + ".zip";
-            if (yzip)
+            if (gunzip)
                 targetFile = downloadfile + ".gz";
-            else if (decompress || yunzip)
+            else if (decompress || unzip)
                 targetFile = downloadfile + ".zip";
             else
                 targetFile = downloadfile;
@@ -469,7 +469,7 @@ namespace ralvario {
                 throw;
             }
 
-            if (yzip) {
+            if (gunzip) {
                 try {
                     Zipfile.Decompress(targetFile, downloadfile);
                 } catch (Exception e) {
@@ -484,7 +484,7 @@ namespace ralvario {
                 }
             }
             /* if decompress or unzip is on, we need clean up the temporary 'zip file' here */
-            if (decompress || yunzip) {
+            if (decompress || unzip) {
                 try {
                     Archive.unzip(targetFile, downloadfile, encryptionKey);
                 } catch (Exception e) {
@@ -505,7 +505,7 @@ namespace ralvario {
         public static String queryString(String bucket, String key,
                             int features, int days) {
             try {
-                if (((features & 4) > 0) || ((features & 8) > 0))
+                if (((features & Config.ENCRYPTION_BIT) > 0) || ((features & Config.COMPRESS_BIT) > 0))
                     key = key + ".zip";
 
                 key = HttpUtility.UrlPathEncode(key);
@@ -543,17 +543,17 @@ namespace ralvario {
         }
         public static void delete(String bucket, String key,
                             int features) {
-            Boolean yencrypt = ((features & 1) > 0);
+            Boolean oldEncrypt = ((features & Config.OLD_ENCRYPTION_BIT) > 0);
 
-            Boolean yzip = ((features & 2) > 0);
-            Boolean ycompress = ((features & 4) > 0);
-            Boolean yunzip = ((features & 8) > 0);
+            Boolean oldCompress = ((features & Config.OLD_COMPRESS_BIT) > 0);
+            Boolean compress = ((features & Config.COMPRESS_BIT) > 0);
+            Boolean encrypt = ((features & Config.ENCRYPTION_BIT) > 0);
 
-            if (yzip)
+            if (oldCompress)
                 key = key + ".gz";
-            if (yencrypt)
+            if (oldEncrypt)
                 key = key + ".encrypt";
-            if (yunzip || ycompress)
+            if (encrypt || compress)
                 key = key + ".zip";
 
             key = HttpUtility.UrlPathEncode(key);

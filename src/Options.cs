@@ -444,17 +444,17 @@ namespace ralvario
                 return (PropertyPageSite)this.FindForm();
 
             // 'Get the assembly location for System.Windows.Forms.
-            Type obj = typeof(object);
+            Type objectType = typeof(object);
             // This assumes System.Windows.Forms.dll sits in the same folder as mscorlib.dll.
             // CodeBase is a URL, so only the file name is swapped.
-            string securable = obj.Assembly.CodeBase.Replace("mscorlib.dll", "System.Windows.Forms.dll");
+            string assemblyPath = objectType.Assembly.CodeBase.Replace("mscorlib.dll", "System.Windows.Forms.dll");
             // Removing the URL prefix leaves a local path with forward slashes, which
             // GetAssemblyName accepts.
-            securable = securable.Replace("file:///", "");
+            assemblyPath = assemblyPath.Replace("file:///", "");
 
             // Build the fully qualified name for UnsafeNativeMethods, an internal 
             // class defined in the System.Windows.Forms assembly.
-            String assemblyFullName = System.Reflection.AssemblyName.GetAssemblyName(securable).FullName;
+            String assemblyFullName = System.Reflection.AssemblyName.GetAssemblyName(assemblyPath).FullName;
             // Reflection reaches the internal UnsafeNativeMethods.IOleObject interface of Windows
             // Forms. Calling its GetClientSite on this control returns the OLE site that hosts the
             // page, which is the only way shown here to get the PropertyPageSite.

@@ -79,7 +79,7 @@ namespace ralvario
                     if (work.CancellationPending)
                         break;
 
-                    work.ReportProgress((((i) * 100) / Explorer.Selection.Count));
+                    work.ReportProgress(i * 100 / Explorer.Selection.Count);
 
                 }
                 catch (System.Exception exc)
@@ -115,7 +115,7 @@ namespace ralvario
                     if (work.CancellationPending)
                         break;
 
-                    work.ReportProgress((((i) * 100) / Explorer.Selection.Count));
+                    work.ReportProgress(i * 100 / Explorer.Selection.Count);
 
                 }
                 catch (System.Exception exc)
@@ -145,7 +145,7 @@ namespace ralvario
                     if (work.CancellationPending)
                         break;
 
-                    work.ReportProgress((((i) * 100) / Explorer.Selection.Count));
+                    work.ReportProgress(i * 100 / Explorer.Selection.Count);
                 }
                 catch (System.Exception exc)
                 {
@@ -179,7 +179,7 @@ namespace ralvario
                     if (work.CancellationPending)
                         break;
 
-                    work.ReportProgress((((i) * 100) / count));
+                    work.ReportProgress(i * 100 / count);
                 }
                 catch (System.Exception exc)
                 {
